@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Asset;
 
 /// <summary>
 /// 游戏入口。

@@ -76,6 +76,7 @@ public class PlayerModel
     {
         public int id;
         public int state;
+        public enum STATE { NOT_READ = 0, READ = 1, VIEWED = 2 }
         
         /// <summary>
         /// State 1 counts as both new and read; any value other than 1 or 2 is unread.

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Holoville.HOTween;
-using SgLib;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boomlagoon.JSON;
-using SgLib;
 using UnityEngine;
 using UnityEngine.UI;
 

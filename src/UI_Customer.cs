@@ -3,9 +3,8 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Refer;
-using Attribute;
-using Asset;
+using static Refer;
+using static Asset;
 
 /// <summary>
 /// One customer in a queue: shows a normal or VIP sprite, holds the dishes it calls for, and plays

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Refer;
 
 public class UI_Foods : MonoBehaviour {
     private const string ITEMPATH = "Prefabs/UI/Menu/UI_FoodsItem";

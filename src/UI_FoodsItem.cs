@@ -1,5 +1,4 @@
 using UnityEngine;
-using Refer;
 using UnityEngine.UI;
 using System;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Refer;
 
 public class UI_FrameAnim : MonoBehaviour {
     public string m_AtlasName;

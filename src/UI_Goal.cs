@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using Refer;
+using static Refer;
 using System.Collections.Generic;
 
 public class UI_Goal : MonoBehaviour {

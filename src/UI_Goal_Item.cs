@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Refer;
 
 public class UI_Goal_Item : MonoBehaviour {
     [SerializeField]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Refer;
 
 public class UI_Goods : MonoBehaviour {
     public const string ITEMPATH = "Prefabs/UI/Menu/UI_GoodsItem";

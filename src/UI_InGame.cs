@@ -737,7 +737,7 @@ public class UI_InGame : IScene
 
         PlayerModel.CatTwitter ctw = new PlayerModel.CatTwitter();
         ctw.id = id;
-        ctw.state = (int)PlayerModel.CatTwitter.State.NotRead;
+        ctw.state = (int)PlayerModel.CatTwitter.STATE.NOT_READ;
         // New posts go to the front, so the list stays newest first.
         GameApplication.I.Player.pushedCatTwitter.Insert(0, ctw);
         m_CatTwBadge.AddNew();
@@ -1113,7 +1113,7 @@ public class UI_InGame : IScene
                 NotifyMadeDish();
             };
 
-        GameRecorder.RecordedDishInfo toCookDish = Recorder.RecordInfo.dishInfo.Find(d => { return d.state == (int)UI_Dish.State.COOKING; });
+        GameRecorder.RecordedDishInfo toCookDish = Recorder.RecordInfo.dishInfo.Find(d => { return d.state == (int)UI_Dish.State.Cooking; });
         bool isToCook = false;
         if (toCookDish != null)
         {
@@ -1127,7 +1127,7 @@ public class UI_InGame : IScene
                 float cookedTime = (food.point - toCookDish.cookingValue) / GameApplication.I.Player.CookingSpeed;
                 if (offlineTime >= cookedTime)
                 {
-                    toCookDish.state = (int)UI_Dish.State.COOKED;
+                    toCookDish.state = (int)UI_Dish.State.Serving;
                     ServeDish(toCookDish);
                 }
                 else
@@ -1171,7 +1171,7 @@ public class UI_InGame : IScene
                     float cookTime = f.point / GameApplication.I.Player.CookingSpeed;
                     if (cookTime > offlineTime)
                     {
-                        di.state = (int)UI_Dish.State.COOKING;
+                        di.state = (int)UI_Dish.State.Cooking;
                         // Subtracting the full cook time makes offlineTime negative, which ends
                         // the fill. The new dish starts from a cookingValue of 0.
                         offlineTime -= cookTime;
@@ -1179,7 +1179,7 @@ public class UI_InGame : IScene
                     }
                     else
                     {
-                        di.state = (int)UI_Dish.State.COOKED;
+                        di.state = (int)UI_Dish.State.Serving;
                         ServeDish(di);
                         offlineTime -= cookTime;
                     }
@@ -1190,13 +1190,13 @@ public class UI_InGame : IScene
         bool hasCookingDish = false;
         foreach (GameRecorder.RecordedDishInfo dish in Recorder.RecordInfo.dishInfo)
         {
-            if (dish.state == (int)UI_Dish.State.COOKING)
+            if (dish.state == (int)UI_Dish.State.Cooking)
             {
                 hasCookingDish = true;
                 m_Chef.ResumeCookingDish(ConfigManager.I.FoodDataConfig.GetData(dish.dishId), GameApplication.I.Player.CookingSpeed,
                     new Action<UI_Dish>(OnCookingCompletet), dish.cookingValue);
             }
-            else if (dish.state == (int)UI_Dish.State.COOKED)
+            else if (dish.state == (int)UI_Dish.State.Serving)
             {
                 if (dish.seatIndex < 0 || dish.seatIndex >= m_DishBar.DishSeats.Count)
                 {
@@ -1253,7 +1253,7 @@ public class UI_InGame : IScene
                 NotifyMadeDish();
             };
 
-        GameRecorder.RecordedDishInfo toCookDish = Recorder.RecordInfo.dishInfo.Find(d => { return d.state == (int)UI_Dish.State.COOKING; });
+        GameRecorder.RecordedDishInfo toCookDish = Recorder.RecordInfo.dishInfo.Find(d => { return d.state == (int)UI_Dish.State.Cooking; });
         bool isToCook = false;
         if (toCookDish != null)
         {
@@ -1264,7 +1264,7 @@ public class UI_InGame : IScene
                 float cookedTime = (food.point - toCookDish.cookingValue) / GameApplication.I.Player.CookingSpeed;
                 if (offlineTime >= cookedTime)
                 {
-                    toCookDish.state = (int)UI_Dish.State.COOKED;
+                    toCookDish.state = (int)UI_Dish.State.Serving;
                     ServeDish(toCookDish);
                     resumeDishList.Add(toCookDish);
                 }
@@ -1308,13 +1308,13 @@ public class UI_InGame : IScene
                     float cookTime = f.point / GameApplication.I.Player.CookingSpeed;
                     if (cookTime > offlineTime)
                     {
-                        di.state = (int)UI_Dish.State.COOKING;
+                        di.state = (int)UI_Dish.State.Cooking;
                         offlineTime -= cookTime;
                         break;
                     }
                     else
                     {
-                        di.state = (int)UI_Dish.State.COOKED;
+                        di.state = (int)UI_Dish.State.Serving;
                         ServeDish(di);
                         offlineTime -= cookTime;
                     }
@@ -1332,13 +1332,13 @@ public class UI_InGame : IScene
         bool hasCookingDish = false;
         foreach (GameRecorder.RecordedDishInfo dish in resumeDishList)
         {
-            if (dish.state == (int)UI_Dish.State.COOKING)
+            if (dish.state == (int)UI_Dish.State.Cooking)
             {
                 hasCookingDish = true;
                 m_Chef.ResumeCookingDish(ConfigManager.I.FoodDataConfig.GetData(dish.dishId), GameApplication.I.Player.CookingSpeed,
                         new Action<UI_Dish>(OnCookingCompletet), dish.cookingValue);
             }
-            else if (dish.state == (int)UI_Dish.State.COOKED)
+            else if (dish.state == (int)UI_Dish.State.Serving)
             {
                 if (dish.seatIndex < 0 || dish.seatIndex >= m_DishBar.DishSeats.Count)
                 {
@@ -2494,7 +2494,7 @@ public class UI_InGame : IScene
         List<GameRecorder.RecordedDishInfo> DeleteRecords = new List<GameRecorder.RecordedDishInfo>();
         foreach (GameRecorder.RecordedDishInfo dish in Recorder.RecordInfo.dishInfo)
         {
-            if (dish.state == (int)UI_Dish.State.COOKING)
+            if (dish.state == (int)UI_Dish.State.Cooking)
             {
                 m_Chef.ResumeCookingDish(ConfigManager.I.FoodDataConfig.GetData(dish.dishId), GameApplication.I.Player.CookingSpeed,
                         new Action<UI_Dish>(OnCookingCompletet), dish.cookingValue);
@@ -2586,7 +2586,7 @@ public class UI_InGame : IScene
                             FinishViewStory();
                             NotifyStory(storyData.id);
                         });
-                    CanvasManager.I.FadeIn();
+                    CanvasManager.I.FadeIn(null);
                 });
             // The game is paused right away, while the story opens after the fade-out.
             PauseGame();
@@ -3069,7 +3069,7 @@ public class UI_InGame : IScene
                 {
                 switch (ret)
                 {
-                    case UI_CommonDialog.DialogResult.YES:
+                    case UI_CommonDialog.DialogResult.Yes:
                         {
                             Application.Quit();
                             break;

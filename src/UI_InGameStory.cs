@@ -1,4 +1,3 @@
-using Refer;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -468,8 +468,8 @@ public class UI_InGameVipController : MonoBehaviour
             Show();
             m_IsSatisfy = isSatisfy;
             m_IsVipFinishDialog = true;
-            m_DialogTitle.text = LocalizationManager.I.Get(isSatisfy ? LocalizationManager.Message.INGAME_VIP_RESULT_SATIS : LocalizationManager.Message.INGAME_VIP_RESULT_UNSATIS);
-            m_ButtonText.text = LocalizationManager.I.Get(isSatisfy ? LocalizationManager.Message.INGAME_VIP_BUTTON_SATIS : LocalizationManager.Message.INGAME_VIP_BUTTON_UNSATIS);
+            m_DialogTitle.text = LocalizationManager.I.Get(isSatisfy ? LocalizationManager.Message.INGAME_VIP_SATISFY : LocalizationManager.Message.INGAME_VIP_UNSATISFY);
+            m_ButtonText.text = LocalizationManager.I.Get(isSatisfy ? LocalizationManager.Message.INGAME_VIP_BUTTON_SATISFY : LocalizationManager.Message.INGAME_VIP_BUTTON_UNSATISFY);
             m_AnchorSatisfy.SetActive(isSatisfy);
             m_AnchorUnsatisfy.SetActive(!isSatisfy);
             m_AnchorSatisEffect.SetActive(isSatisfy);

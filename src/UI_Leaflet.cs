@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using HutongGames.PlayMaker;
 
 /// <summary>
 /// Menu for running the street-band promotion: spend a held ticket, buy a batch of tickets, or

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using HutongGames.PlayMaker;
 using System.Collections.Generic;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;

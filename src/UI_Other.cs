@@ -1,0 +1,55 @@
+using UnityEngine;
+
+/// <summary>
+/// The Other page of the menu, with its credits page and its law page shown over it. The page's
+/// buttons call OpenCredit / OpenLaw; the menu's Back closes an open one first (UI_Menu.Back).
+/// </summary>
+public class UI_Other : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject m_Credit;
+
+    [SerializeField]
+    private GameObject m_Law;
+
+    /// <summary>
+    /// The page always opens on its list, whatever was left open when it was last hidden.
+    /// </summary>
+    void OnEnable()
+    {
+        m_Credit.SetActive(false);
+        m_Law.SetActive(false);
+    }
+
+    public void OpenCredit()
+    {
+        m_Law.SetActive(false);
+        m_Credit.SetActive(true);
+    }
+
+    public void CloseCredit()
+    {
+        m_Credit.SetActive(false);
+    }
+
+    public bool IsCredit()
+    {
+        return m_Credit.activeSelf;
+    }
+
+    public void OpenLaw()
+    {
+        m_Credit.SetActive(false);
+        m_Law.SetActive(true);
+    }
+
+    public void CloseLaw()
+    {
+        m_Law.SetActive(false);
+    }
+
+    public bool IsShowLaw()
+    {
+        return m_Law.activeSelf;
+    }
+}
