@@ -313,6 +313,41 @@ namespace UnityEngine
             foreach (var mb in LiveBehaviours()) CallMethod(mb, message, arg);
         }
 
+        /// <summary>
+        /// The screen as a text listing: what each active, visible object shows, back to front
+        /// (texts, images, buttons), then the music playing and the sounds played since the last listing.
+        /// </summary>
+        public static List<string> Describe()
+        {
+            var lines = new List<string>();
+            var objects = AllSceneObjects()
+                .Select((go, i) => new { go, order = (long)(go.GetComponentsInParent<Canvas>().LastOrDefault()?.sortingOrder ?? 0) * 1000000 + i })
+                .OrderBy(x => x.order).Select(x => x.go);
+            foreach (var go in objects)
+            {
+                if (!go.activeInHierarchy || go.GetComponentsInParent<CanvasGroup>().Any(g => g.alpha <= 0)) continue;
+                foreach (var c in go.m_Components)
+                {
+                    var b = c as Behaviour;
+                    if (b != null && !b.enabled) continue;
+                    var text = c as UI.Text;
+                    if (text != null && text.text.Trim().Length > 0) lines.Add("text   " + go.name + ": " + text.text.Replace("\n", " / "));
+                    var image = c as UI.Image;
+                    if (image != null && image.sprite != null) lines.Add("image  " + go.name + ": " + image.sprite.name);
+                    var raw = c as UI.RawImage;
+                    if (raw != null && raw.texture != null) lines.Add("image  " + go.name + ": " + raw.texture.name);
+                    if (c is UI.Button) lines.Add("button " + go.name);
+                    var audio = c as AudioSource;
+                    if (audio != null && audio.isPlaying && audio.loop) lines.Add("music  " + audio.clip.name);
+                }
+            }
+            if (AudioSource.Played.Count > 0) lines.Add("sounds " + string.Join(", ", AudioSource.Played));
+            AudioSource.Played.Clear();
+            lines.AddRange(IMobileSdkAdsUnityPlugin.Describe());
+            lines.AddRange(PhoneStandIn.Describe());
+            return lines;
+        }
+
         /// <summary>Empties the scene and restarts time, PlayerPrefs and the caches (a new start of the game).</summary>
         public static void Reset()
         {
@@ -327,6 +362,8 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Resources.ClearCache();
             Input.EndFrame();
+            AudioSource.Played.Clear();
+            EventSystems.EventSystem.ResetPointer();
         }
     }
 }

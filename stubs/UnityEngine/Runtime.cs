@@ -75,10 +75,8 @@ namespace UnityEngine
 
         public static bool isQuitting { get; private set; }
 
-        /// <summary>Addresses opened, kept by the phone stand-in.</summary>
-        public static event Action<string> URLOpened;
-
-        public static void OpenURL(string url) { URLOpened?.Invoke(url); }
+        /// <summary>The phone stand-in opens the address.</summary>
+        public static void OpenURL(string url) { PhoneStandIn.OpenURL(url); }
 
         public static void Quit() { isQuitting = true; }
     }

@@ -1,0 +1,150 @@
+// Part of the phone stand-in (PhoneStandIn): the phone-side Java objects that AndroidJavaObject
+// handles stand for: the game's billing / notification / share plugin, the Unity activity, an
+// Intent and a Uri. Each answers the methods the game calls on it, by name.
+using System;
+
+namespace UnityEngine
+{
+    internal abstract class JavaPeer
+    {
+        public readonly string ClassName;
+
+        protected JavaPeer(string className)
+        {
+            ClassName = className;
+        }
+
+        public abstract object Call(string methodName, object[] args);
+
+        protected Exception NoSuchMethod(string methodName, object[] args)
+        {
+            return new InvalidOperationException("java.lang.NoSuchMethodError: " + ClassName + "." + methodName + " with " + args.Length + " argument(s)");
+        }
+
+        protected static void Expect(object[] args, int count, string methodName)
+        {
+            if (args.Length != count)
+            {
+                throw new InvalidOperationException("java.lang.NoSuchMethodError: " + methodName + " takes " + count + " argument(s), got " + args.Length);
+            }
+        }
+
+        protected static string Str(object[] args, int index)
+        {
+            return args[index] == null ? null : args[index].ToString();
+        }
+    }
+
+    /// <summary>
+    /// The plugin's "instance" (com.landevel.googleplay.ExternalInterface and
+    /// com.gplus.googleplay.ExternalInterface): store, notifications and shares.
+    /// </summary>
+    internal class JavaPluginPeer : JavaPeer
+    {
+        public JavaPluginPeer(string className) : base(className)
+        {
+        }
+
+        public override object Call(string methodName, object[] args)
+        {
+            switch (methodName)
+            {
+                case "fetchProductsForIds":
+                    Expect(args, 1, methodName);
+                    PhoneStandIn.FetchProducts(Str(args, 0));
+                    return null;
+                case "Purchase":
+                    Expect(args, 1, methodName);
+                    PhoneStandIn.Purchase(Str(args, 0));
+                    return null;
+                case "PushNotification":
+                    Expect(args, 2, methodName);
+                    PhoneStandIn.PushNotification(Str(args, 0), Convert.ToInt32(args[1]));
+                    return null;
+                case "ClearNotifications":
+                    Expect(args, 0, methodName);
+                    PhoneStandIn.ClearNotifications();
+                    return null;
+                case "shareToFacebook":
+                    Expect(args, 2, methodName);
+                    PhoneStandIn.ShareTo("Facebook", Str(args, 0), Str(args, 1));
+                    return null;
+                case "shareToTwitter":
+                    Expect(args, 2, methodName);
+                    PhoneStandIn.ShareTo("Twitter", Str(args, 0), Str(args, 1));
+                    return null;
+                case "checkApplication":
+                    Expect(args, 1, methodName);
+                    return PhoneStandIn.IsInstalled(Str(args, 0));
+            }
+            throw NoSuchMethod(methodName, args);
+        }
+    }
+
+    /// <summary>The Unity activity (UnityPlayer.currentActivity): starts activities for intents.</summary>
+    internal class JavaActivityPeer : JavaPeer
+    {
+        public JavaActivityPeer() : base("android.app.Activity")
+        {
+        }
+
+        public override object Call(string methodName, object[] args)
+        {
+            if (methodName == "startActivity")
+            {
+                Expect(args, 1, methodName);
+                JavaIntentPeer intent = args[0] as JavaIntentPeer;
+                if (intent == null)
+                {
+                    throw new InvalidOperationException("startActivity needs an android.content.Intent");
+                }
+                PhoneStandIn.StartActivity(intent);
+                return null;
+            }
+            throw NoSuchMethod(methodName, args);
+        }
+    }
+
+    /// <summary>An android.content.Intent: its action and data; the setters return the intent.</summary>
+    internal class JavaIntentPeer : JavaPeer
+    {
+        public string Action;
+        public JavaUriPeer Data;
+
+        public JavaIntentPeer() : base("android.content.Intent")
+        {
+        }
+
+        public override object Call(string methodName, object[] args)
+        {
+            switch (methodName)
+            {
+                case "setAction":
+                    Expect(args, 1, methodName);
+                    Action = Str(args, 0);
+                    return this;
+                case "setData":
+                    Expect(args, 1, methodName);
+                    Data = args[0] as JavaUriPeer;
+                    return this;
+            }
+            throw NoSuchMethod(methodName, args);
+        }
+    }
+
+    /// <summary>An android.net.Uri, made by Uri.parse: the text it was parsed from.</summary>
+    internal class JavaUriPeer : JavaPeer
+    {
+        public readonly string Text;
+
+        public JavaUriPeer(string text) : base("android.net.Uri")
+        {
+            Text = text;
+        }
+
+        public override object Call(string methodName, object[] args)
+        {
+            throw NoSuchMethod(methodName, args);
+        }
+    }
+}
