@@ -12,15 +12,6 @@ public class UI_Other : MonoBehaviour
     [SerializeField]
     private GameObject m_Law;
 
-    /// <summary>
-    /// The page always opens on its list, whatever was left open when it was last hidden.
-    /// </summary>
-    void OnEnable()
-    {
-        m_Credit.SetActive(false);
-        m_Law.SetActive(false);
-    }
-
     public void OpenCredit()
     {
         m_Law.SetActive(false);
