@@ -180,10 +180,10 @@ public class UI_Shop : MonoBehaviour
                 SetContent(Singleton<LocalizationManager>.I.Get(LocalizationManager.Message.MENU_SHOP2_UPGRADE, shopData.name, shopData.value)).SetButtonListener(
                 (UI_CommonDialog.DialogResult ret) =>
                 {
-                    // Only OK changes anything; any other result just closes the dialog.
+                    // Only Yes changes anything; any other result just closes the dialog.
                     switch (ret)
                     {
-                        case UI_CommonDialog.DialogResult.OK:
+                        case UI_CommonDialog.DialogResult.Yes:
                             {
                                 // For example, 500 gold buying a 300 shop leaves 200.
                                 Singleton<GameApplication>.I.Player.gold -= shopData.value;

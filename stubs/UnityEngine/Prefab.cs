@@ -300,6 +300,8 @@ namespace UnityEngine
         {
             foreach (var f in SerializedFields(target.GetType()))
             {
+                // The Inspector does not show a [HideInInspector] field, so the editor never set it.
+                if (f.GetCustomAttribute<HideInInspector>() != null) continue;
                 var value = f.GetValue(target);
                 var type = f.FieldType;
                 if (IsFillable(type))
