@@ -329,9 +329,9 @@ public class UI_Menu : UI_Dialog
 		UI_InGame.Instance.NotifyManualClosedMenu ();
 	}
 
-	public override void Close()
+	public override void Close(System.Action onClose)
 	{
-		base.Close ();
+		base.Close (onClose);
 		Singleton<SoundManager>.I.PlaySound( SoundManager.BGM.INGAME );
 	}
 
