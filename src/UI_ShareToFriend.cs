@@ -113,6 +113,12 @@ public class UI_ShareToFriend : MonoBehaviour {
         // Hiding waits for the shrink to finish; Open resets the scale to one.
         HOTween.To(transform, 0.3f, new TweenParms().Prop("localScale", Vector3.zero).OnComplete(() => {
             gameObject.SetActive(false);
+            // Hands the close on to the owner (UI_InGame hides the pop, or destroys it after the
+            // last time it may appear).
+            if (m_OnFinish != null)
+            {
+                m_OnFinish(false);
+            }
         }));
     }
 }
