@@ -110,7 +110,7 @@ public static class Host
         StartScene();
         string line;
         bool quit = false;
-        while (!quit && (line = Console.ReadLine()) != null)
+        while (!quit && !Application.isQuitting && (line = Console.ReadLine()) != null)
         {
             foreach (var l in Run(line)) Console.WriteLine(l);
             quit = line.Trim() == "quit";

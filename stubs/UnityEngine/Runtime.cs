@@ -73,7 +73,8 @@ namespace UnityEngine
         /// <summary>The phone reports a network; a test may take it away.</summary>
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        public static bool isQuitting { get; private set; }
+        /// <summary>Set by Quit: the host stops.</summary>
+        public static bool isQuitting { get; internal set; }
 
         /// <summary>The phone stand-in opens the address.</summary>
         public static void OpenURL(string url) { PhoneStandIn.OpenURL(url); }
