@@ -61,6 +61,7 @@ public class GameApplication : Singleton<GameApplication>
     void Start()
     {
         // system load
+        MyLocalNotification.Init();
         LoadGameDatas();
         LoadPlayerDatas();
         LoadPlayerDatasEx();

@@ -111,10 +111,11 @@ namespace UnityEngine
             return lines;
         }
 
-        /// <summary>A phone as new: no state, the store answering unpaid, every app installed, no answer pending.</summary>
+        /// <summary>A phone as new: no state, the store answering unpaid, every app installed, a network, no answer pending.</summary>
         public static void Reset()
         {
             StoreAnswersPaid = false;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             MissingApps.Clear();
             s_Notifications.Clear();
             s_Purchases.Clear();

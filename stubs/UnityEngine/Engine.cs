@@ -344,6 +344,7 @@ namespace UnityEngine
             if (AudioSource.Played.Count > 0) lines.Add("sounds " + string.Join(", ", AudioSource.Played));
             AudioSource.Played.Clear();
             lines.AddRange(IMobileSdkAdsUnityPlugin.Describe());
+            foreach (var video in Object.FindObjectsOfType<AdfurikunMovieRewardUtility>()) lines.AddRange(video.Describe());
             lines.AddRange(PhoneStandIn.Describe());
             return lines;
         }
@@ -359,6 +360,7 @@ namespace UnityEngine
             s_FixedAccumulator = 0;
             FrameCount = 0;
             Time.Reset();
+            Application.isQuitting = false;
             PlayerPrefs.Reload();
             Resources.ClearCache();
             Input.EndFrame();
