@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
 
-        public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
-
         public Vector3 WorldToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
 
         public Vector3 ViewportToWorldPoint(Vector3 p) { return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z); }
@@ -120,7 +118,6 @@ namespace UnityEngine
     {
         public float time;
         public string function;
-        public string stringParameter;
     }
 
     /// <summary>Plays a clip by name; its events are sent to the object's scripts as time passes.</summary>
@@ -131,9 +128,6 @@ namespace UnityEngine
         private string m_DefaultClip;
         private AnimationClipData m_Current;
         private float m_Time;
-
-        /// <summary>The name of the clip playing, or null.</summary>
-        public string currentClip { get { return m_Current != null ? m_Current.name : m_DefaultClip; } }
 
         public float speed = 1;
 
@@ -165,7 +159,7 @@ namespace UnityEngine
             {
                 if (e.time > before && e.time <= m_Time || (before == 0 && e.time == 0))
                 {
-                    gameObject.SendMessage(e.function, e.stringParameter, SendMessageOptions.DontRequireReceiver);
+                    gameObject.SendMessage(e.function);
                 }
             }
             if (m_Time >= clip.length && clip.loop && clip.length > 0) m_Time -= clip.length;
@@ -178,7 +172,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool playOnAwake;
-        public bool mute;
         [SerializeField]
         private float m_Volume = 1;
         private float m_Time = -1;
@@ -216,8 +209,6 @@ namespace UnityEngine
         }
 
         public void Pause() { m_Paused = true; }
-
-        public void UnPause() { m_Paused = false; }
 
         void ITicking.Tick()
         {

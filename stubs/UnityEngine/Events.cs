@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Events: UnityEvent with the persistent listeners a prefab file sets and
-// the runtime listeners the code adds.
+// Stand-in for UnityEngine.Events: UnityEvent with the persistent listeners a prefab file sets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,9 +6,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     /// <summary>A listener set in the editor: a method by name on the target object, with its argument.</summary>
     [Serializable]
     public class PersistentCall
@@ -70,42 +66,22 @@ namespace UnityEngine.Events
     {
         [SerializeField]
         internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-        internal readonly List<Delegate> m_Listeners = new List<Delegate>();
 
         internal void InvokeAll(object arg)
         {
             foreach (var call in m_PersistentCalls.ToArray()) call.Invoke(arg);
-            foreach (var listener in m_Listeners.ToArray())
-            {
-                try
-                {
-                    listener.DynamicInvoke(listener.Method.GetParameters().Length == 0 ? null : new[] { arg });
-                }
-                catch (TargetInvocationException e)
-                {
-                    Engine.LogException(e.InnerException);
-                }
-            }
         }
-
-        public void RemoveAllListeners() { m_Listeners.Clear(); }
-
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
         public void Invoke() { InvokeAll(null); }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
         public void Invoke(T0 arg0) { InvokeAll(arg0); }
     }
 }

@@ -53,11 +53,6 @@ namespace UnityEngine
             m_Invokes.Add(new Engine.InvokeCall(methodName, Time.time + time, -1));
         }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            m_Invokes.Add(new Engine.InvokeCall(methodName, Time.time + time, repeatRate));
-        }
-
         public void CancelInvoke() { m_Invokes.Clear(); }
 
         public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(i => i.Method == methodName); }

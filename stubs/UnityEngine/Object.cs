@@ -19,8 +19,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID() { return m_InstanceId; }
-
         /// <summary>A destroyed object compares equal to null, as in Unity.</summary>
         public static bool operator ==(Object a, Object b)
         {
@@ -58,8 +56,6 @@ namespace UnityEngine
         {
             Engine.DestroyNow(obj);
         }
-
-        public static void DontDestroyOnLoad(Object obj) { }
 
         public static Object Instantiate(Object original)
         {
@@ -295,11 +291,6 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName, object value)
-        {
-            foreach (var mb in GetComponentsInChildren<MonoBehaviour>()) Engine.CallMethod(mb, methodName, value);
-        }
-
         /// <summary>Finds an active object by name, or by a path "A/B/C" from a root.</summary>
         public static GameObject Find(string name)
         {
@@ -398,27 +389,4 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public class ExecuteInEditMode : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute
-    {
-        public RequireComponent(Type type) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
 }

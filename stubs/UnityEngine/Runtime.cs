@@ -100,25 +100,20 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
 
         public static bool GetKeyUp(KeyCode key) { return s_KeysUp.Contains(key); }
 
-        public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
-
         /// <summary>A key pressed and released in the coming frame.</summary>
         public static void PressKey(KeyCode key)
         {
-            s_KeysDown.Add(key);
             s_KeysUp.Add(key);
         }
 
         internal static void EndFrame()
         {
             s_KeysUp.Clear();
-            s_KeysDown.Clear();
         }
     }
 
@@ -166,10 +161,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = value; }
 
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-
-        public static void DeleteKey(string key) { Values.Remove(key); }
-
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
     }

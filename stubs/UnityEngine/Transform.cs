@@ -38,10 +38,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return m_Children.Count; } }
-
-        public Transform GetChild(int index) { return m_Children[index]; }
-
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
         /// <summary>The parent's rect in the parent's local space; the screen for a root.</summary>
@@ -168,11 +164,6 @@ namespace UnityEngine
             else if (!wasActive && isActive) Engine.Activated(go);
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? Engine.s_Roots.IndexOf(m_GameObject) : m_Parent.m_Children.IndexOf((RectTransform)this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             var list = m_Parent == null ? null : m_Parent.m_Children;
@@ -213,11 +204,6 @@ namespace UnityEngine
 
         /// <summary>Unity's old name for Find.</summary>
         public Transform FindChild(string n) { return Find(n); }
-
-        public void DetachChildren()
-        {
-            foreach (var c in m_Children.ToArray()) c.SetParent(null);
-        }
     }
 
     public sealed class RectTransform : Transform

@@ -38,8 +38,6 @@ namespace UnityEngine.UI
 
         public virtual void SetNativeSize() { }
 
-        public void SetAllDirty() { }
-
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
             var c = m_Color;
@@ -92,32 +90,15 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         [SerializeField]
         private Sprite m_Sprite;
-        [SerializeField]
-        private float m_FillAmount = 1;
         public Type type;
-        public FillMethod fillMethod;
-        public bool preserveAspect;
 
         public Sprite sprite
         {
             get { return m_Sprite; }
             set { m_Sprite = value; }
-        }
-
-        public Sprite overrideSprite
-        {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
-        }
-
-        public float fillAmount
-        {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Mathf.Clamp01(value); }
         }
 
         /// <summary>Sizes the rect to the sprite's image.</summary>
@@ -133,7 +114,6 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private Texture m_Texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
 
         public Texture texture
         {
@@ -153,7 +133,6 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private bool m_Interactable = true;
-        public Graphic targetGraphic;
 
         public bool interactable
         {
@@ -203,7 +182,6 @@ namespace UnityEngine.UI
         private float m_Value;
         public float minValue;
         public float maxValue = 1;
-        public bool wholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float value
@@ -212,17 +190,10 @@ namespace UnityEngine.UI
             set
             {
                 var v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = (float)Math.Round(v);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);
             }
-        }
-
-        public float normalizedValue
-        {
-            get { return maxValue == minValue ? 0 : (m_Value - minValue) / (maxValue - minValue); }
-            set { this.value = minValue + value * (maxValue - minValue); }
         }
     }
 
@@ -233,8 +204,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         private float m_Value;
-        [SerializeField]
-        private float m_Size = 0.2f;
         public ScrollEvent onValueChanged = new ScrollEvent();
 
         public float value
@@ -248,12 +217,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-
-        public float size
-        {
-            get { return m_Size; }
-            set { m_Size = Mathf.Clamp01(value); }
-        }
     }
 
     public class ScrollRect : MonoBehaviour
@@ -262,8 +225,6 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         public RectTransform content;
-        public bool horizontal = true;
-        public bool vertical = true;
         [SerializeField]
         private Vector2 m_NormalizedPosition = new Vector2(0, 1);
         [SerializeField]
@@ -284,20 +245,6 @@ namespace UnityEngine.UI
                 m_OnValueChanged.Invoke(value);
             }
         }
-
-        public float verticalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.y; }
-            set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
-        }
-
-        public void StopMovement() { }
     }
 
     public abstract class LayoutGroup : MonoBehaviour
@@ -338,7 +285,6 @@ namespace UnityEngine.UI
 
     public class Shadow : MonoBehaviour
     {
-        public Color effectColor = Color.black;
     }
 
     public class Outline : Shadow
@@ -347,7 +293,6 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : MonoBehaviour
     {
-        public Vector2 referenceResolution = new Vector2(640, 1136);
     }
 
     /// <summary>Finds the objects under a point of its canvas, topmost first.</summary>
