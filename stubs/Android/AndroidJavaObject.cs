@@ -24,11 +24,6 @@ namespace UnityEngine
             m_Peer = peer;
         }
 
-        internal JavaPeer Peer
-        {
-            get { return m_Peer; }
-        }
-
         public void Call(string methodName, params object[] args)
         {
             Invoke(methodName, args);

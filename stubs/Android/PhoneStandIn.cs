@@ -18,8 +18,6 @@ namespace UnityEngine
         {
             public string Text { get; internal set; }
             public int DelaySeconds { get; internal set; }
-            /// <summary>When it was scheduled (the real clock).</summary>
-            public DateTime ScheduledAt { get; internal set; }
         }
 
         /// <summary>A post handed to a sharing app.</summary>
@@ -200,8 +198,6 @@ namespace UnityEngine
                     JsonObject product = new JsonObject();
                     product["id"] = productId;
                     product["name"] = productId;
-                    product["price"] = 0;
-                    product["num"] = "";
                     products.Add(product);
                 }
             }
@@ -228,7 +224,6 @@ namespace UnityEngine
             Notification n = new Notification();
             n.Text = text;
             n.DelaySeconds = delaySeconds;
-            n.ScheduledAt = DateTime.Now;
             s_Notifications.Add(n);
         }
 

@@ -13,7 +13,6 @@ internal class IMobileAdsDriver : MonoBehaviour
         public IMobileSdkAdsUnityPlugin.AdType Type;
         public IMobileSdkAdsUnityPlugin.AdAlignPosition Align;
         public IMobileSdkAdsUnityPlugin.AdValignPosition Valign;
-        public bool Option;
         public bool Visible;
     }
 
@@ -27,8 +26,6 @@ internal class IMobileAdsDriver : MonoBehaviour
 
     private static IMobileAdsDriver s_Driver;
 
-    private readonly Dictionary<string, string> m_Registered = new Dictionary<string, string>();
-    private readonly HashSet<string> m_Started = new HashSet<string>();
     private readonly SortedDictionary<int, AdView> m_Views = new SortedDictionary<int, AdView>();
     private readonly SortedDictionary<int, NativeRequest> m_Natives = new SortedDictionary<int, NativeRequest>();
     private readonly List<int> m_PendingNatives = new List<int>();
@@ -50,25 +47,14 @@ internal class IMobileAdsDriver : MonoBehaviour
         return s_Driver;
     }
 
-    internal void Register(string publisherId, string mediaId, string spotId)
-    {
-        m_Registered[spotId] = publisherId + "/" + mediaId;
-    }
-
-    internal void StartSpot(string spotId)
-    {
-        m_Started.Add(spotId);
-    }
-
     internal int Show(string spotId, IMobileSdkAdsUnityPlugin.AdType type, IMobileSdkAdsUnityPlugin.AdAlignPosition align,
-        IMobileSdkAdsUnityPlugin.AdValignPosition valign, bool option)
+        IMobileSdkAdsUnityPlugin.AdValignPosition valign)
     {
         AdView view = new AdView();
         view.SpotId = spotId;
         view.Type = type;
         view.Align = align;
         view.Valign = valign;
-        view.Option = option;
         view.Visible = true;
         int id = m_NextId++;
         m_Views[id] = view;

@@ -25,25 +25,22 @@ public class IMobileSdkAdsUnityPlugin
         BOTTOM,
     }
 
-    /// <summary>Registers a spot with the publisher and media it belongs to.</summary>
+    /// <summary>Registers a spot; here every spot has its ad at once, so nothing is kept.</summary>
     public static void registerInline(string publisherId, string mediaId, string spotId)
     {
-        IMobileAdsDriver.Get().Register(publisherId, mediaId, spotId);
     }
 
     /// <summary>Starts loading ads for a spot; here every spot is ready at once.</summary>
     public static void start(string spotId)
     {
-        IMobileAdsDriver.Get().StartSpot(spotId);
     }
 
     /// <summary>
-    /// Shows an ad view of the spot at the given place and returns its id, for setVisibility. The
-    /// last flag is kept with the view as given.
+    /// Shows an ad view of the spot at the given place and returns its id, for setVisibility.
     /// </summary>
     public static int show(string spotId, AdType adType, AdAlignPosition alignPosition, AdValignPosition valignPosition, bool option)
     {
-        return IMobileAdsDriver.Get().Show(spotId, adType, alignPosition, valignPosition, option);
+        return IMobileAdsDriver.Get().Show(spotId, adType, alignPosition, valignPosition);
     }
 
     /// <summary>Shows or hides an ad view made by show; an unknown id changes nothing.</summary>

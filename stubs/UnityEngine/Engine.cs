@@ -14,7 +14,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_Roots = new List<GameObject>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<Object> s_PendingDestroy = new List<Object>();
-        internal static readonly List<DelayedCall> s_Delayed = new List<DelayedCall>();
         internal static bool s_Building;
         private static float s_FixedAccumulator;
         private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
@@ -28,26 +27,12 @@ namespace UnityEngine
         internal sealed class InvokeCall
         {
             public readonly string Method;
-            public float Time;
-            public readonly float Repeat;
+            public readonly float Time;
 
-            public InvokeCall(string method, float time, float repeat)
+            public InvokeCall(string method, float time)
             {
                 Method = method;
                 Time = time;
-                Repeat = repeat;
-            }
-        }
-
-        internal sealed class DelayedCall
-        {
-            public readonly float Time;
-            public readonly Action Call;
-
-            public DelayedCall(float time, Action call)
-            {
-                Time = time;
-                Call = call;
             }
         }
 
@@ -253,11 +238,6 @@ namespace UnityEngine
 
             RunCoroutines(c => !c.m_WaitEndOfFrame && !c.m_WaitFixed && !c.Waiting);
             RunInvokes();
-            foreach (var call in s_Delayed.Where(d => d.Time <= Time.time).ToArray())
-            {
-                s_Delayed.Remove(call);
-                call.Call();
-            }
             foreach (var mb in LiveBehaviours()) if (mb.m_Started && IsLive(mb)) CallMethod(mb, "LateUpdate", null);
             RunCoroutines(c => c.m_WaitEndOfFrame);
 
@@ -292,8 +272,7 @@ namespace UnityEngine
                     foreach (var call in mb.m_Invokes.ToArray())
                     {
                         if (call.Time > Time.time || !mb.m_Invokes.Contains(call)) continue;
-                        if (call.Repeat > 0) call.Time += call.Repeat;
-                        else mb.m_Invokes.Remove(call);
+                        mb.m_Invokes.Remove(call);
                         CallMethod(mb, call.Method, null);
                     }
                 }
@@ -356,7 +335,6 @@ namespace UnityEngine
             s_Roots.Clear();
             s_Coroutines.Clear();
             s_PendingDestroy.Clear();
-            s_Delayed.Clear();
             s_FixedAccumulator = 0;
             FrameCount = 0;
             Time.Reset();

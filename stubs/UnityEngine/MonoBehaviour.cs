@@ -50,7 +50,7 @@ namespace UnityEngine
         /// <summary>Calls the named method after a delay in scaled time.</summary>
         public void Invoke(string methodName, float time)
         {
-            m_Invokes.Add(new Engine.InvokeCall(methodName, Time.time + time, -1));
+            m_Invokes.Add(new Engine.InvokeCall(methodName, Time.time + time));
         }
 
         public void CancelInvoke() { m_Invokes.Clear(); }

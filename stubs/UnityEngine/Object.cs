@@ -41,12 +41,6 @@ namespace UnityEngine
             Engine.s_PendingDestroy.Add(obj);
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            if (obj == null) return;
-            Engine.s_Delayed.Add(new Engine.DelayedCall(Time.time + t, () => Destroy(obj)));
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             Engine.DestroyNow(obj);
@@ -57,42 +51,10 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
+        /// <summary>A copy of the object's tree, in the scene.</summary>
         public static Object Instantiate(Object original)
         {
-            return Prefab.Instantiate(original, null, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Prefab.Instantiate(original, parent, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Prefab.Instantiate(original, parent, instantiateInWorldSpace);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            var copy = Prefab.Instantiate(original, null, false);
-            var t = Prefab.TransformOf(copy);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Prefab.Instantiate(original, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Prefab.Instantiate(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Prefab.Instantiate(original, parent, worldPositionStays);
+            return Prefab.Instantiate(original);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -135,11 +97,6 @@ namespace UnityEngine
         public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var type in components) AddComponent(type);
-        }
 
         internal GameObject(string name, bool inScene)
         {
@@ -213,23 +170,9 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components)
-            {
-                if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             return m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray();
         }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }

@@ -19,14 +19,6 @@ namespace UnityEngine
         private static readonly Assembly s_StandIn = typeof(Prefab).Assembly;
         private static Type[] s_Types;
 
-        internal static Transform TransformOf(Object obj)
-        {
-            var go = obj as GameObject;
-            if (go != null) return go.transform;
-            var c = obj as Component;
-            return c != null ? c.transform : null;
-        }
-
         // ---- Loading -------------------------------------------------------------------------
 
         private sealed class Pending
@@ -362,7 +354,7 @@ namespace UnityEngine
 
         // ---- Instantiate ---------------------------------------------------------------------
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+        internal static Object Instantiate(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var srcGo = original as GameObject ?? ((Component)original).gameObject;
@@ -378,7 +370,6 @@ namespace UnityEngine
                     if (pair.Key is Transform || !(pair.Key is Component)) continue;
                     CopyFields(pair.Key, pair.Value, map);
                 }
-                if (parent != null) copy.transform.SetParent(parent, worldPositionStays);
             }
             finally
             {
