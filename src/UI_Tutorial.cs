@@ -350,6 +350,7 @@ public class UI_Tutorial : MonoBehaviour
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
       m_Owner.m_AnchorTutoTextObj.transform.localPosition = m_Owner.ANCHOR_TEXT_DOWN;
+      m_Owner.m_TutoText.FlushTextComplete();
     }
     private void SetupStep2UI()
     {
@@ -361,6 +362,7 @@ public class UI_Tutorial : MonoBehaviour
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
       m_Owner.m_AnchorTutoTextObj.transform.localPosition = m_Owner.ANCHOR_TEXT_UP;
+      m_Owner.m_TutoText.FlushTextComplete();
     }
     private void SetupStep3UI()
     {
@@ -508,6 +510,7 @@ public class UI_Tutorial : MonoBehaviour
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
       m_Owner.m_AnchorTutoTextObj.transform.localPosition = m_Owner.ANCHOR_TEXT_UP;
+      m_Owner.m_TutoText.FlushTextComplete();
     }
     private void SetupStep2UI()
     {

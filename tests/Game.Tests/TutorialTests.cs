@@ -32,13 +32,16 @@ public class TutorialTests : GameTest
     {
         PlayToAwakeChef();
         Run("click Anchor Image", "wait 3");
-        Run(Taps("Image Mask", 3, 3));
+        Run(Taps("Image Mask", 2, 3));
+        Run("click Image Mask", "wait 0.5");
         Assert.Equal(Tutorial.Step.MenuIntro, Tutorial.CurrentStep);
-        Run("click Game Menu", "wait 3", "click Menu Shop", "wait 3", "click UI_MenuItem_Shop(Clone)#2", "wait 3");
+        // The lit menu targets are tapped while their page's text still types.
+        Run("click Game Menu", "wait 1", "click Menu Shop", "wait 1", "click UI_MenuItem_Shop(Clone)#2", "wait 3");
         Assert.Contains("text   Content: " + LocalizationManager.I.Get(LocalizationManager.Message.HINT_LACK_MONEY), Run("show"));
         Run("click Image Mask", "wait 3", "click Button OK", "wait 3");
-        Run(Taps("Image Mask", 2, 3));
-        Run("click Game Menu", "wait 3", "click Menu Goal", "wait 3");
+        Run(Taps("Image Mask", 1, 3));
+        Run("click Image Mask", "wait 0.5");
+        Run("click Game Menu", "wait 1", "click Menu Goal", "wait 3");
         Run(Taps("Image Mask", 5, 3));
         Assert.Equal(Tutorial.Step.ChinDon, Tutorial.CurrentStep);
         Run("click Game Leaflet", "wait 3");
