@@ -1742,6 +1742,11 @@ public class UI_InGame : IScene
             return false;
         }
 
+        if (GameApplication.I.Menu.gameObject.activeSelf)
+        {
+            return false;
+        }
+
         float present_percent = ConfigManager.I.OtherDataConfig.PresentPrecent;
         // The percent is a fraction. Example: 0.05 gives 100 * 0.05 = 5, and a roll of 0 to 5
         // passes, which is 6 values out of 100.

@@ -152,6 +152,17 @@ public class EventTests : GameTest
     }
 
     [Fact]
+    public void NoPresentOpensWhileTheMenuShows()
+    {
+        StartWith("0", "1");
+        Run(ServeDish, "click Game Menu", "wait 3", "click Menu Close", "wait 1");
+
+        Assert.False(GameApplication.I.Menu.IsShowing);
+        Assert.False(Host.FindObject("InGame Present"));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
     public void AStoryFromTheListTurnsItsPagesAndItsEndSharesThenResumesTheGame()
     {
         StartWith("0", "0");
