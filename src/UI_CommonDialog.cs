@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using System;
 
 /// <summary>
-/// A shared yes/no or OK dialog; every Create returns the same object from CanvasManager, so
-/// settings from an earlier use remain unless they are set again.
+/// A shared yes/no or OK dialog; every Create returns the same object from CanvasManager without
+/// its button listener, and other settings from an earlier use remain unless they are set again.
 /// </summary>
 public class UI_CommonDialog : UI_Dialog
 {
@@ -42,6 +42,7 @@ public class UI_CommonDialog : UI_Dialog
 		var dialog = Singleton<CanvasManager>.I.CommonDialog;
 
 		dialog.m_Type = type;
+		dialog.m_OnButton = null;
 
 		dialog.gameObject.SetActive(false);
 
