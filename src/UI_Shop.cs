@@ -205,6 +205,7 @@ public class UI_Shop : MonoBehaviour
                                 // Redraws lock and selection marks, which follow m_CurrShopId as
                                 // changeShop updates it.
                                 RefreshShopList();
+                                RefreshShopInfo();
                             }
                             break;
                     }
