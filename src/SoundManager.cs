@@ -102,6 +102,7 @@ public class SoundManager : Singleton<SoundManager>
             m_AudioSourceBGM.Play();
             m_AudioSourceBGM.loop = true;
             m_AudioSourceBGM.volume = BGMVolumn;
+            m_CurrentBgm = bgm;
 		};
 		// Only the first track fades the source toward silence over 0.5 s before starting. Later
 		// switches cut over at once.
