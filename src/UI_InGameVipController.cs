@@ -217,9 +217,7 @@ public class UI_InGameVipController : MonoBehaviour
                     Debug.LogException(e);
                 }
                 period = DateTime.Now - time;
-                // Compared against the wait time, not the fever time, even though this visit was
-                // being served.
-                if (period.TotalSeconds >= ConfigManager.I.OtherDataConfig.VipWaitTime)  // expire time.
+                if (period.TotalSeconds >= ConfigManager.I.OtherDataConfig.VipFeverTime)  // expire time.
                 {
                     FinishVipMode();
                     break;

@@ -163,6 +163,25 @@ public class SessionTests : GameTest
     }
 
     [Fact]
+    public void AFeverQuitFortySecondsInResumesWithTheTimeLeft()
+    {
+        StartQuiet();
+        ConfigManager.I.OtherDataConfig.DataDic["vip_appear_per"] = "1";
+        Run("wait 26", ServeFirstDish, "wait 3", "click Vip Customer", "wait 1", "click Button Close Dialog", "wait 1", "quit");
+        GameRecorder.RecordedGameInfo record;
+        SaveData.Load("ingame_data", out record);
+        record.vipInfo.startTime = DateTime.Now.AddSeconds(-40).ToString();
+        SaveData.Save("ingame_data", record);
+
+        Start(6);
+        var screen = Run("show");
+        Assert.Contains("music  bgm_fever", screen);
+        // 20 s left, less the real time the start took
+        Func<int, string> countdown = s => "text   Vip Countdown: " + LocalizationManager.I.Get(LocalizationManager.Message.INGAME_VIP_COUNTDOWN, s);
+        Assert.Contains(screen, l => l == countdown(20) || l == countdown(19));
+    }
+
+    [Fact]
     public void PauseSchedulesTheReminderResumeClearsItAndCatchesUpTheCustomers()
     {
         var ingame = StartQuiet();
