@@ -265,10 +265,10 @@ public class UI_Leaflet : MonoBehaviour
 	{
 		// Saving the time first starts the cooldown before the promotion fires.
 		SaveData.Save (BUT_AD_TIME, System.DateTime.Now.ToString ());
+		Singleton<SoundManager>.I.ResumeAllSound();
 		UI_InGame.Instance.NotifyChinDon(false);
 		Singleton<GameApplication>.I.DumpGameData();
 		RefreshUI ();
-		Singleton<SoundManager>.I.ResumeAllSound();
 	}
 
 	void MovieRewardCallback(ArrayList vars)
