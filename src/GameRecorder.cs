@@ -219,7 +219,7 @@ public class GameRecorder {
 	public void RecordCookingDish(UI_Dish dish, float cookingValue){
 		if(!m_IsStartRecord) return;
 		RecordedDishInfo rci;
-		// Only a dish still in the Waiting state is matched by food id, so repeated calls for the
+		// Only a dish still in the Cooking state is matched by food id, so repeated calls for the
 		// same cooking dish update one entry instead of adding more. A new entry gets seat -1, the
 		// value for a dish not yet on a seat.
 		rci = m_Record.dishInfo.Find(d => d.dishId == dish.Food.id &&  d.state == (int)UI_Dish.State.Cooking);
