@@ -10,7 +10,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
 
     public class Texture : Object
@@ -33,11 +32,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; internal set; }
         public Rect rect { get { return new Rect(0, 0, texture.width, texture.height); } }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, name = texture.name };
-        }
     }
 
     /// <summary>A silent clip: its length comes from the wav file's header.</summary>
@@ -51,15 +45,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         private readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
-
-        public Material() { }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            m_Floats = new Dictionary<string, float>(source.m_Floats);
-            m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
-        }
 
         public void SetFloat(string key, float value) { m_Floats[key] = value; }
 
@@ -102,17 +87,13 @@ namespace UnityEngine
 
     public static class Resources
     {
-        private static readonly string[] s_Extensions = { ".prefab", ".csv", ".txt", ".json", ".bytes", ".png", ".jpg", ".wav", ".mp3", ".ogg", ".mat" };
+        private static readonly string[] s_Extensions = { ".prefab", ".csv", ".txt", ".png", ".wav" };
         private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
-        /// <summary>The Resources folder: $GAME_RESOURCES, else beside the game's assembly.</summary>
+        /// <summary>The Resources folder, beside the game's assembly.</summary>
         public static string Root
         {
-            get
-            {
-                var env = Environment.GetEnvironmentVariable("GAME_RESOURCES");
-                return string.IsNullOrEmpty(env) ? Path.Combine(AppContext.BaseDirectory, "Resources") : env;
-            }
+            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
         }
 
         internal static void ClearCache() { s_Cache.Clear(); }
@@ -170,16 +151,10 @@ namespace UnityEngine
                     asset = Prefab.Load(file, name);
                     break;
                 case ".png":
-                case ".jpg":
                     asset = ReadImage(file);
                     break;
                 case ".wav":
-                case ".mp3":
-                case ".ogg":
                     asset = new AudioClip { length = WavLength(file) };
-                    break;
-                case ".mat":
-                    asset = new Material();
                     break;
                 default:
                     asset = new TextAsset { text = File.ReadAllText(file) };

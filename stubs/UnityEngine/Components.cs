@@ -16,8 +16,6 @@ namespace UnityEngine
     /// <summary>Screen = world on the canvas: the camera maps them one to one.</summary>
     public class Camera : Behaviour
     {
-        public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
-
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
 
         public Vector3 WorldToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
@@ -27,19 +25,10 @@ namespace UnityEngine
         public Vector3 ScreenToViewportPoint(Vector3 p) { return WorldToViewportPoint(p); }
     }
 
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace,
-    }
-
     public class Canvas : Behaviour
     {
         [SerializeField]
         private int m_SortingOrder;
-        public RenderMode renderMode;
-        public Camera worldCamera;
 
         public int sortingOrder
         {
@@ -80,8 +69,6 @@ namespace UnityEngine
     {
         [SerializeField]
         private Material m_Material;
-        public int sortingOrder;
-        public bool enabled = true;
 
         public Material material
         {
@@ -94,7 +81,6 @@ namespace UnityEngine
     {
         [SerializeField]
         private Sprite m_Sprite;
-        public Color color = Color.white;
 
         public Sprite sprite
         {
@@ -129,20 +115,10 @@ namespace UnityEngine
         private AnimationClipData m_Current;
         private float m_Time;
 
-        public float speed = 1;
-
         public void Play(string stateName)
         {
             m_Current = clips.FirstOrDefault(c => c.name == stateName) ?? new AnimationClipData { name = stateName, loop = true };
             m_Time = 0;
-        }
-
-        public void Play(string stateName, int layer) { Play(stateName); }
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            Play(stateName);
-            m_Time = normalizedTime * m_Current.length;
         }
 
         void ITicking.Tick()
@@ -154,7 +130,7 @@ namespace UnityEngine
             }
             var clip = m_Current;
             float before = m_Time;
-            m_Time += Time.deltaTime * speed;
+            m_Time += Time.deltaTime;
             foreach (var e in clip.events)
             {
                 if (e.time > before && e.time <= m_Time || (before == 0 && e.time == 0))
@@ -171,7 +147,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool playOnAwake;
         [SerializeField]
         private float m_Volume = 1;
         private float m_Time = -1;

@@ -214,7 +214,6 @@ namespace UnityEngine
             {
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 foreach (var mb in LiveBehaviours()) if (IsLive(mb)) CallMethod(mb, "FixedUpdate", null);
-                RunCoroutines(c => c.m_WaitFixed);
             }
 
             foreach (var mb in LiveBehaviours())
@@ -236,7 +235,7 @@ namespace UnityEngine
                 }
             }
 
-            RunCoroutines(c => !c.m_WaitEndOfFrame && !c.m_WaitFixed && !c.Waiting);
+            RunCoroutines(c => !c.m_WaitEndOfFrame && !c.Waiting);
             RunInvokes();
             foreach (var mb in LiveBehaviours()) if (mb.m_Started && IsLive(mb)) CallMethod(mb, "LateUpdate", null);
             RunCoroutines(c => c.m_WaitEndOfFrame);

@@ -22,25 +22,6 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
-        public void StopCoroutine(Coroutine co)
-        {
-            if (co != null) co.m_Done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in m_Coroutines)
-            {
-                if (co.m_Routine == routine) co.m_Done = true;
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var co in m_Coroutines) co.m_Done = true;
@@ -53,35 +34,18 @@ namespace UnityEngine
             m_Invokes.Add(new Engine.InvokeCall(methodName, Time.time + time));
         }
 
-        public void CancelInvoke() { m_Invokes.Clear(); }
-
         public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(i => i.Method == methodName); }
-
-        public bool IsInvoking(string methodName) { return m_Invokes.Exists(i => i.Method == methodName); }
-
-        public bool IsInvoking() { return m_Invokes.Count > 0; }
-
-        public static void print(object message) { Console.Error.WriteLine(message); }
     }
 
     public class YieldInstruction { }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float m_Seconds;
 
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float m_Seconds;
-
-        public WaitForSecondsRealtime(float seconds) { m_Seconds = seconds; }
     }
 
     /// <summary>A running coroutine: an IEnumerator stepped by the loop at what it yields.</summary>
@@ -91,9 +55,7 @@ namespace UnityEngine
         internal readonly IEnumerator m_Routine;
         internal bool m_Done;
         internal float m_WakeTime = -1;
-        internal float m_WakeRealtime = -1;
         internal bool m_WaitEndOfFrame;
-        internal bool m_WaitFixed;
         internal Coroutine m_WaitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -108,7 +70,6 @@ namespace UnityEngine
             {
                 if (m_WaitFor != null && !m_WaitFor.m_Done) return true;
                 if (m_WakeTime >= 0 && Time.time < m_WakeTime) return true;
-                if (m_WakeRealtime >= 0 && Time.realtimeSinceStartup < m_WakeRealtime) return true;
                 return false;
             }
         }
@@ -119,9 +80,7 @@ namespace UnityEngine
             if (m_Done) return;
             m_WaitFor = null;
             m_WakeTime = -1;
-            m_WakeRealtime = -1;
             m_WaitEndOfFrame = false;
-            m_WaitFixed = false;
             bool more;
             try
             {
@@ -139,9 +98,7 @@ namespace UnityEngine
             }
             var y = m_Routine.Current;
             if (y is WaitForSeconds) m_WakeTime = Time.time + ((WaitForSeconds)y).m_Seconds;
-            else if (y is WaitForSecondsRealtime) m_WakeRealtime = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)y).m_Seconds;
             else if (y is WaitForEndOfFrame) m_WaitEndOfFrame = true;
-            else if (y is WaitForFixedUpdate) m_WaitFixed = true;
             else if (y is Coroutine) m_WaitFor = (Coroutine)y;
             else if (y is IEnumerator) m_WaitFor = m_Owner.StartCoroutine((IEnumerator)y);
             else if (y is AsyncOperation) m_WaitFor = m_Owner.StartCoroutine(((AsyncOperation)y).Wait());

@@ -41,11 +41,6 @@ namespace UnityEngine
             Engine.s_PendingDestroy.Add(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
-
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
             Engine.DestroyNow(obj);
@@ -94,8 +89,6 @@ namespace UnityEngine
         internal bool m_InScene = true;
         private RectTransform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool inScene)
@@ -111,8 +104,6 @@ namespace UnityEngine
         public Transform transform { get { return m_Transform; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public bool activeInHierarchy
         {
@@ -136,8 +127,6 @@ namespace UnityEngine
             if (before && !after) Engine.Deactivated(this);
             else if (!before && after) Engine.Activated(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component
         {
@@ -175,14 +164,6 @@ namespace UnityEngine
             return m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            var all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -198,12 +179,6 @@ namespace UnityEngine
             if (go.m_Destroyed || (!includeInactive && !go.activeInHierarchy)) return;
             list.AddRange(go.GetComponents<T>());
             foreach (var child in t.m_Children.ToArray()) CollectInChildren(child, includeInactive, list);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            var all = GetComponentsInParent<T>();
-            return all.Length > 0 ? all[0] : default(T);
         }
 
         public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
@@ -268,7 +243,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
         public override string name
         {
@@ -282,17 +256,10 @@ namespace UnityEngine
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
         public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public bool CompareTag(string t) { return m_GameObject.CompareTag(t); }
     }
 
     public class Behaviour : Component

@@ -384,8 +384,6 @@ namespace UnityEngine
             var go = new GameObject(src.name + (src.transform.m_Parent == null ? "(Clone)" : ""), true);
             map[src] = go;
             go.m_ActiveSelf = src.m_ActiveSelf;
-            go.tag = src.tag;
-            go.layer = src.layer;
             var st = src.transform;
             var t = go.transform;
             map[st] = t;

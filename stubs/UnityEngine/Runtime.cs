@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get { return Engine.FrameCount; } }
 
         internal static void Advance(float frame)
@@ -40,13 +39,6 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork,
     }
 
-    public enum RuntimePlatform
-    {
-        Android,
-        IPhonePlayer,
-        LinuxPlayer,
-    }
-
     public static class Application
     {
         public static int targetFrameRate = 60;
@@ -67,8 +59,6 @@ namespace UnityEngine
         }
 
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         /// <summary>The phone reports a network; a test may take it away.</summary>
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -92,8 +82,6 @@ namespace UnityEngine
     {
         None,
         Escape,
-        Return,
-        Space,
     }
 
     /// <summary>What the host's commands set for the current frame.</summary>
@@ -148,14 +136,6 @@ namespace UnityEngine
         {
             string v;
             return Values.TryGetValue(key, out v) ? v : defaultValue;
-        }
-
-        public static int GetInt(string key) { return GetInt(key, 0); }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            int v;
-            return int.TryParse(GetString(key, null), out v) ? v : defaultValue;
         }
 
         public static void SetString(string key, string value) { Values[key] = value; }

@@ -50,18 +50,12 @@ namespace UnityEngine.UI
     {
     }
 
-    public enum TextAnchor
-    {
-        UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight,
-    }
-
     public class Text : MaskableGraphic
     {
         [SerializeField]
         private string m_Text = "";
         [SerializeField]
         private int m_FontSize = 14;
-        public TextAnchor alignment;
 
         public virtual string text
         {
@@ -226,24 +220,12 @@ namespace UnityEngine.UI
 
         public RectTransform content;
         [SerializeField]
-        private Vector2 m_NormalizedPosition = new Vector2(0, 1);
-        [SerializeField]
         private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         public ScrollRectEvent onValueChanged
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get { return m_NormalizedPosition; }
-            set
-            {
-                m_NormalizedPosition = value;
-                m_OnValueChanged.Invoke(value);
-            }
         }
     }
 
@@ -288,10 +270,6 @@ namespace UnityEngine.UI
     }
 
     public class Outline : Shadow
-    {
-    }
-
-    public class CanvasScaler : MonoBehaviour
     {
     }
 
