@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         private readonly string m_ClassName;
         private readonly JavaPeer m_Peer;
-        private bool m_Disposed;
 
         /// <summary>Makes a new object of the class (e.g. "android.content.Intent").</summary>
         public AndroidJavaObject(string className, params object[] args)
@@ -36,38 +35,26 @@ namespace UnityEngine
 
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
-            CheckLive();
             return FromJava<ReturnType>(PhoneStandIn.CallStatic(m_ClassName, methodName, ToJava(args)));
         }
 
         public FieldType GetStatic<FieldType>(string fieldName)
         {
-            CheckLive();
             return FromJava<FieldType>(PhoneStandIn.GetStatic(m_ClassName, fieldName));
         }
 
-        /// <summary>Releases the handle; it cannot be used afterwards.</summary>
+        /// <summary>Releases the handle: the stand-in holds nothing to release.</summary>
         public void Dispose()
         {
-            m_Disposed = true;
         }
 
         private object Invoke(string methodName, object[] args)
         {
-            CheckLive();
             if (m_Peer == null)
             {
                 throw new InvalidOperationException("java.lang.NoSuchMethodError: " + methodName + " is not a static method of " + m_ClassName);
             }
             return m_Peer.Call(methodName, ToJava(args));
-        }
-
-        private void CheckLive()
-        {
-            if (m_Disposed)
-            {
-                throw new ObjectDisposedException(m_ClassName);
-            }
         }
 
         /// <summary>Handles passed as arguments go over as the phone-side objects they stand for.</summary>

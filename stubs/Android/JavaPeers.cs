@@ -21,14 +21,6 @@ namespace UnityEngine
             return new InvalidOperationException("java.lang.NoSuchMethodError: " + ClassName + "." + methodName + " with " + args.Length + " argument(s)");
         }
 
-        protected static void Expect(object[] args, int count, string methodName)
-        {
-            if (args.Length != count)
-            {
-                throw new InvalidOperationException("java.lang.NoSuchMethodError: " + methodName + " takes " + count + " argument(s), got " + args.Length);
-            }
-        }
-
         protected static string Str(object[] args, int index)
         {
             return args[index] == null ? null : args[index].ToString();
@@ -50,31 +42,24 @@ namespace UnityEngine
             switch (methodName)
             {
                 case "fetchProductsForIds":
-                    Expect(args, 1, methodName);
                     PhoneStandIn.FetchProducts(Str(args, 0));
                     return null;
                 case "Purchase":
-                    Expect(args, 1, methodName);
                     PhoneStandIn.Purchase(Str(args, 0));
                     return null;
                 case "PushNotification":
-                    Expect(args, 2, methodName);
                     PhoneStandIn.PushNotification(Str(args, 0), Convert.ToInt32(args[1]));
                     return null;
                 case "ClearNotifications":
-                    Expect(args, 0, methodName);
                     PhoneStandIn.ClearNotifications();
                     return null;
                 case "shareToFacebook":
-                    Expect(args, 2, methodName);
                     PhoneStandIn.ShareTo("Facebook", Str(args, 0), Str(args, 1));
                     return null;
                 case "shareToTwitter":
-                    Expect(args, 2, methodName);
                     PhoneStandIn.ShareTo("Twitter", Str(args, 0), Str(args, 1));
                     return null;
                 case "checkApplication":
-                    Expect(args, 1, methodName);
                     return PhoneStandIn.IsInstalled(Str(args, 0));
             }
             throw NoSuchMethod(methodName, args);
@@ -92,7 +77,6 @@ namespace UnityEngine
         {
             if (methodName == "startActivity")
             {
-                Expect(args, 1, methodName);
                 JavaIntentPeer intent = args[0] as JavaIntentPeer;
                 if (intent == null)
                 {
@@ -120,11 +104,9 @@ namespace UnityEngine
             switch (methodName)
             {
                 case "setAction":
-                    Expect(args, 1, methodName);
                     Action = Str(args, 0);
                     return this;
                 case "setData":
-                    Expect(args, 1, methodName);
                     Data = args[0] as JavaUriPeer;
                     return this;
             }

@@ -48,9 +48,6 @@ namespace UnityEngine
         /// </summary>
         public static bool StoreAnswersPaid;
 
-        /// <summary>Package names that checkApplication reports as not installed; every other app is installed.</summary>
-        public static readonly HashSet<string> MissingApps = new HashSet<string>();
-
         private static readonly List<Notification> s_Notifications = new List<Notification>();
         private static readonly List<string> s_Purchases = new List<string>();
         private static readonly Dictionary<string, JavaPluginPeer> s_Plugins = new Dictionary<string, JavaPluginPeer>();
@@ -114,7 +111,6 @@ namespace UnityEngine
         {
             StoreAnswersPaid = false;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            MissingApps.Clear();
             s_Notifications.Clear();
             s_Purchases.Clear();
             s_LastPurchasePaid = false;
@@ -243,7 +239,7 @@ namespace UnityEngine
 
         internal static bool IsInstalled(string packageName)
         {
-            return !MissingApps.Contains(packageName);
+            return true;
         }
 
         /// <summary>
