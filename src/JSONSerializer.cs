@@ -1,6 +1,5 @@
 using System.Reflection;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
 
 /// <summary>
@@ -35,10 +34,6 @@ public class JSONSerializer
         JsonSerializerOptions options = new JsonSerializerOptions();
         options.IncludeFields = true;
         options.TypeInfoResolver = resolver;
-        // NaN and infinity in a float field are written as "NaN"/"Infinity" instead of throwing;
-        // numbers sent as strings are read too.
-        options.NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals
-            | JsonNumberHandling.AllowReadingFromString;
         return options;
     }
 
