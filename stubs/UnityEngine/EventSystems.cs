@@ -12,10 +12,8 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
     public class BaseEventData
     {
@@ -40,11 +38,11 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel,
+        PointerDown, PointerUp, PointerClick, Drag, EndDrag,
     }
 
     /// <summary>Entries set in the prefab file: an event type and the calls it makes.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IDragHandler, IEndDragHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData> { }
@@ -76,10 +74,8 @@ namespace UnityEngine.EventSystems
         public void OnPointerClick(PointerEventData d) { Execute(EventTriggerType.PointerClick, d); }
         public void OnPointerDown(PointerEventData d) { Execute(EventTriggerType.PointerDown, d); }
         public void OnPointerUp(PointerEventData d) { Execute(EventTriggerType.PointerUp, d); }
-        public void OnBeginDrag(PointerEventData d) { Execute(EventTriggerType.BeginDrag, d); }
         public void OnDrag(PointerEventData d) { Execute(EventTriggerType.Drag, d); }
         public void OnEndDrag(PointerEventData d) { Execute(EventTriggerType.EndDrag, d); }
-        public void OnDrop(PointerEventData d) { Execute(EventTriggerType.Drop, d); }
     }
 
     public class EventSystem : MonoBehaviour
@@ -170,7 +166,6 @@ namespace UnityEngine.EventSystems
                 s_Press.pointerPress = GetEventHandler<IPointerClickHandler>(hit);
                 s_Press.pointerDrag = GetEventHandler<IDragHandler>(hit);
                 Execute<IPointerDownHandler>(GetEventHandler<IPointerDownHandler>(hit), h => h.OnPointerDown(s_Press));
-                Execute<IBeginDragHandler>(GetEventHandler<IBeginDragHandler>(hit), h => h.OnBeginDrag(s_Press));
             });
         }
 
@@ -187,7 +182,7 @@ namespace UnityEngine.EventSystems
             });
         }
 
-        /// <summary>The pointer is released at the point on the next frame: drop, then up and click.</summary>
+        /// <summary>The pointer is released at the point on the next frame: end of the drag, then up and click.</summary>
         public static void PointerUp(Vector2 point)
         {
             Hook();
@@ -201,7 +196,6 @@ namespace UnityEngine.EventSystems
                 var hit = Top(point);
                 if (press.pointerDrag != null && Vector2.Distance(point, press.pressPosition) > 0)
                 {
-                    Execute<IDropHandler>(GetEventHandler<IDropHandler>(hit), h => h.OnDrop(press));
                     Execute<IEndDragHandler>(press.pointerDrag, h => h.OnEndDrag(press));
                 }
                 Execute<IPointerUpHandler>(GetEventHandler<IPointerUpHandler>(press.pointerPress ?? hit), h => h.OnPointerUp(press));

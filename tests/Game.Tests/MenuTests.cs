@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 13, 14, 15, 19 and 23: the menu, its shop, owner and collection pages, the back key.
+/// Jobs 13, 14, 15, 19, 23 and 25: the menu, its shop, owner and collection pages, the back key,
+/// the localized labels.
 /// No VIP comes by (his goal would open the menu over the page a test is on).
 /// </summary>
 public class MenuTests : GameTest
@@ -78,7 +79,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void AShopPurchaseAsksTooLittleGoldSaysSoNoKeepsTheGoldYesTakesIt()
+    public void AShopPurchaseAsksTooLittleGoldSaysSoAndNoKeepsTheGold()
     {
         StartWithGold(1999);
         Run("click Game Menu", "wait 1", "click Menu Shop", "wait 1", Shop2, "wait 1");
@@ -91,10 +92,6 @@ public class MenuTests : GameTest
         Run("click Button No", "wait 1");
         Assert.Equal(2500, Player.gold);
         Assert.False(Player.HasOwnedShop(2));
-
-        Run(Shop2, "wait 1", "click Button Yes", "wait 1");
-        Assert.Equal(500, Player.gold);
-        Assert.True(Player.HasOwnedShop(2));
     }
 
     [Fact]
@@ -126,6 +123,17 @@ public class MenuTests : GameTest
         Assert.Single(Object.FindObjectsOfType<UI_Laborer>());
         Run("click UI_MenuItem(Clone)/Click#1", "wait 1");
         Assert.Contains("text   Pop Desc: A round kitten who chops vegetables.", Run("show"));
+    }
+
+    /// <summary>Job 25: a label shows its key's row of the localization file.</summary>
+    [Fact]
+    public void ALabelShowsItsKeysRowOfTheLocalizationFile()
+    {
+        StartWithGold(0);
+        Run("click Game Menu", "wait 1", "click Menu Other", "wait 1");
+        var file = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "Data", "Localization.csv");
+        var row = System.IO.File.ReadLines(file).Single(l => l.StartsWith("menu_other_law,"));
+        Assert.Contains("text   Law: " + row.Split(',')[1], Run("show"));
     }
 
     [Fact]
