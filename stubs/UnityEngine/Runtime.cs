@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static int frameCount { get { return Engine.FrameCount; } }
 
         internal static void Advance(float frame)
@@ -22,13 +21,12 @@ namespace UnityEngine
             unscaledDeltaTime = frame;
             deltaTime = frame * timeScale;
             time += deltaTime;
-            unscaledTime += frame;
         }
 
         internal static void Reset()
         {
             timeScale = 1;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
+            deltaTime = unscaledDeltaTime = time = 0;
         }
     }
 
