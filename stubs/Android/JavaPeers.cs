@@ -60,7 +60,8 @@ namespace UnityEngine
                     PhoneStandIn.ShareTo("Twitter", Str(args, 0), Str(args, 1));
                     return null;
                 case "checkApplication":
-                    return PhoneStandIn.IsInstalled(Str(args, 0));
+                    // The stand-in phone has every app the game asks about.
+                    return true;
             }
             throw NoSuchMethod(methodName, args);
         }

@@ -237,11 +237,6 @@ namespace UnityEngine
             LastShare = share;
         }
 
-        internal static bool IsInstalled(string packageName)
-        {
-            return true;
-        }
-
         /// <summary>
         /// A VIEW intent: a line://msg/text/ address is a post handed to LINE; any other address
         /// is opened.
