@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.IO;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// A minimal CSV reader. It splits on commas with no quoting, so a cell can never contain a comma;
@@ -63,7 +64,7 @@ public class CsvSerialize
         public void Content(string name, out float output)
         {
             string result = GetValueByName(name);
-            float.TryParse(result, out output);
+            float.TryParse(result, NumberStyles.Float, CultureInfo.InvariantCulture, out output);
         }
         public void Content(string name, out bool output)
         {
@@ -103,7 +104,7 @@ public class CsvSerialize
             for (int i = 0; i < values.Length; ++i)
             {
                 float value;
-                float.TryParse(values[i], out value);
+                float.TryParse(values[i], NumberStyles.Float, CultureInfo.InvariantCulture, out value);
                 result.Add(value);
             }
             output = result;

@@ -127,6 +127,8 @@ public class ExternalInterface : Singleton<ExternalInterface>
             AndroidJavaObject instance = helper.GetStatic<AndroidJavaObject>("instance");
             instance.Call("shareToFacebook", text, imagePath);
             Singleton<ExternalInterface>.I.SetSendShareSucc();
+            instance.Dispose();
+            helper.Dispose();
         }
 
         public static void ShareToTwitter(string text, string imagePath)
@@ -136,6 +138,8 @@ public class ExternalInterface : Singleton<ExternalInterface>
             AndroidJavaObject instance = helper.GetStatic<AndroidJavaObject>("instance");
             instance.Call("shareToTwitter", text, imagePath);
             Singleton<ExternalInterface>.I.SetSendShareSucc();
+            instance.Dispose();
+            helper.Dispose();
         }
 
         public static void ShareToLine(string text, string imagePath)
@@ -147,6 +151,8 @@ public class ExternalInterface : Singleton<ExternalInterface>
             if (!isInstalled)
             {
                 Singleton<ExternalInterface>.I.OnLineShareNotSupported();
+                instance.Dispose();
+                helper.Dispose();
                 return;
             }
 
@@ -156,7 +162,8 @@ public class ExternalInterface : Singleton<ExternalInterface>
             AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent");
             intent.Call<AndroidJavaObject>("setAction", "android.intent.action.VIEW");
             AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-            intent.Call<AndroidJavaObject>("setData", uriClass.CallStatic<AndroidJavaObject>("parse", "line://msg/text/" + text));
+            AndroidJavaObject uri = uriClass.CallStatic<AndroidJavaObject>("parse", "line://msg/text/" + text);
+            intent.Call<AndroidJavaObject>("setData", uri);
             currentActivity.Call("startActivity", intent);
             Singleton<ExternalInterface>.I.SetSendShareSucc();
             // Releases the Java references held by these wrappers.
@@ -164,6 +171,9 @@ public class ExternalInterface : Singleton<ExternalInterface>
             currentActivity.Dispose();
             helper.Dispose();
             instance.Dispose();
+            uri.Dispose();
+            uriClass.Dispose();
+            unityPlayer.Dispose();
         }
 
         public enum ShareType

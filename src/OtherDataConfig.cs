@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -42,7 +43,7 @@ public class OtherDataConfig : BaseDataConfig
     public float CustomerVisiteSpd {
         get {
             float temp;
-            if(!float.TryParse(DataDic["visitor_spd"], out temp))
+            if(!float.TryParse(DataDic["visitor_spd"], NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 60.0F;
             return temp;
         }
@@ -128,7 +129,7 @@ public class OtherDataConfig : BaseDataConfig
     public float VipWaitTime {
         get {
             float temp;
-            if(!float.TryParse(DataDic["vip_wait_time"], out temp))
+            if(!float.TryParse(DataDic["vip_wait_time"], NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
             return temp;
         }
@@ -136,7 +137,7 @@ public class OtherDataConfig : BaseDataConfig
     public float VipFeverTime {
         get {
             float temp;
-            if(!float.TryParse(DataDic["vip_fever_time"], out temp))
+            if(!float.TryParse(DataDic["vip_fever_time"], NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
             return temp;
         }
@@ -182,7 +183,7 @@ public class OtherDataConfig : BaseDataConfig
     public float ChinDonAdCD {
         get {
             float temp;
-            if(!float.TryParse(DataDic["chin_don_cdtime"], out temp))
+            if(!float.TryParse(DataDic["chin_don_cdtime"], NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
             return temp;
         }
@@ -299,7 +300,7 @@ public class OtherDataConfig : BaseDataConfig
     public float CatTwitterDelayTime {
         get {
             float temp;
-            if(!float.TryParse(DataDic["cattwitter_delaytime"], out temp))
+            if(!float.TryParse(DataDic["cattwitter_delaytime"], NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
             return temp;
         }
@@ -403,7 +404,7 @@ public class OtherDataConfig : BaseDataConfig
     public float VolumnGayaM {
         get {
             float temp;
-            if(!float.TryParse(DataDic["volumn_gaya_m"], out temp))
+            if(!float.TryParse(DataDic["volumn_gaya_m"], NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
             return temp;
         }
@@ -411,7 +412,7 @@ public class OtherDataConfig : BaseDataConfig
     public float VolumnGayaL {
         get {
             float temp;
-            if(!float.TryParse(DataDic["volumn_gaya_l"], out temp))
+            if(!float.TryParse(DataDic["volumn_gaya_l"], NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
             return temp;
         }
@@ -419,7 +420,7 @@ public class OtherDataConfig : BaseDataConfig
     public float VolumnCatNew {
         get {
             float temp;
-            if(!float.TryParse(DataDic["volumn_cat_new"], out temp))
+            if(!float.TryParse(DataDic["volumn_cat_new"], NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
                 temp = 0;
             return temp;
         }

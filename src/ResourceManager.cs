@@ -23,7 +23,7 @@ public class ResourceManager : Singleton<ResourceManager> {
             return null;
         }
         UnityEngine.Object loadRes = Resources.Load(path);
-        GameObject outRes = Instantiate(loadRes) as GameObject;
+        GameObject outRes = loadRes == null ? null : Instantiate(loadRes) as GameObject;
 
         return outRes;
     }
@@ -125,6 +125,10 @@ public class ResourceManager : Singleton<ResourceManager> {
         if (request.asset == null)
         {
             Debug.LogWarning("Can not find asset at path: " + path);
+            if (onComplete != null)
+            {
+                onComplete(null);
+            }
             yield break;
         }     
 
@@ -196,7 +200,7 @@ public class ResourceManager : Singleton<ResourceManager> {
         {
             if (onComplete != null)
             {
-                onComplete(srObj.GetComponent<SpriteRenderer>().sprite);
+                onComplete(srObj == null ? null : srObj.GetComponent<SpriteRenderer>().sprite);
             }
         }, cache);
     }

@@ -177,9 +177,8 @@ public class SoundManager : Singleton<SoundManager>
     
     IEnumerator waitPlayJingle(Action onComplete = null)
     {
-        // The source is polled every 0.1 s. A PauseAllSound call stops isPlaying, which ends the
-        // wait early.
-        while (m_AudioSourceSE.isPlaying)
+        // The source is polled every 0.1 s. While PauseAllSound holds the sound the wait goes on.
+        while (m_AudioSourceSE.isPlaying || IsPause)
         {
             yield return new WaitForSeconds(0.1f);
         }
@@ -272,11 +271,11 @@ public class SoundManager : Singleton<SoundManager>
 	{
 	    IsPause = false;
 	    
-	    // Resume calls Play on all three sources, even if a source had nothing playing before the
-	    // pause.
-	    m_AudioSourceBGM.Play();
-        m_AudioSourceSE.Play();
-        m_AudioSourceGayaSE.Play();
+	    // Each source goes on from where the pause left it; a source that was not playing stays
+	    // silent.
+	    m_AudioSourceBGM.UnPause();
+        m_AudioSourceSE.UnPause();
+        m_AudioSourceGayaSE.UnPause();
 	}
 	
 }

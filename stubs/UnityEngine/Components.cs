@@ -185,6 +185,8 @@ namespace UnityEngine
 
         public void Pause() { m_Paused = true; }
 
+        public void UnPause() { m_Paused = false; }
+
         void ITicking.Tick()
         {
             if (!isPlaying) return;

@@ -73,6 +73,8 @@ public class SessionTests : GameTest
         var screen = Run("show");
         Assert.Contains("image  Chin-don Cut: chindon_cut", screen);
         Assert.Contains(screen, l => l.StartsWith("sounds") && l.Contains("se_chin_don"));
+        // the music paused for the video goes on, it is not started again
+        Assert.DoesNotContain(screen, l => l.StartsWith("sounds") && l.Contains("bgm_menu"));
         Run("wait 3");
         Assert.Equal(GameApplication.I.Player.CustomMaxNum, ingame.NumCurrCustomer);
         Assert.NotNull(Host.FindObject("Vip Customer"));

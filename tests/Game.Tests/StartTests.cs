@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -29,5 +30,37 @@ public class StartTests : GameTest
         Run("quit");
         Start(6);
         Assert.IsType<UI_InGame>(Singleton<SceneManager>.I.CurrScene);
+    }
+
+    [Fact]
+    public void TheTablesReadTheirDecimalsAlikeOnAPhoneThatWritesDecimalCommas()
+    {
+        Start(1);
+        var commas = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        commas.NumberFormat.NumberDecimalSeparator = ",";
+        commas.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = commas;
+        try
+        {
+            var master = new MasterDataConfig();
+            master.LoadConfig(GameApplication.Path.PATH_DATA_ROOT + "Master");
+            Assert.Equal(2.2f, master.GetData(2).speed);
+            Assert.Equal(0.3f, ConfigManager.I.OtherDataConfig.VolumnGayaM);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        }
+    }
+
+    [Fact]
+    public void AMissingResourceLoadsAsNothingAndAnAsyncLoadStillAnswers()
+    {
+        Start(1);
+        Assert.Null(ResourceManager.I.Load("Prefabs/UI/UI_Missing"));
+        bool answered = false;
+        ResourceManager.I.LoadGameAsync("Prefabs/UI/UI_Missing", obj => answered = obj == null);
+        Engine.Run(0.1f);
+        Assert.True(answered);
     }
 }
