@@ -124,7 +124,7 @@ public class UI_Chef : MonoBehaviour
 
             m_OnCookingComplete = onComplete;
 
-            UI_InGame.Instance.Recorder.RecordCookingDish(obj, 0f);
+            UI_InGame.Instance.Recorder.RecordCookingDish(obj, cookingValue);
 
             foreach (var laborer in m_Labores)
             {
@@ -272,7 +272,7 @@ public class UI_Chef : MonoBehaviour
             //Animation.
             var img = obj_t.GetComponent<UnityEngine.UI.Image>();
             //Fade it.
-            img.CrossFadeAlpha(FLIP_HINT_TIME, FLIP_HINT_TIME, false);
+            img.CrossFadeAlpha(0f, FLIP_HINT_TIME, false);
             //Move it.
             HOTween.To(obj_t, FLIP_HINT_TIME, new TweenParms()
                 .Prop("localPosition", FLIP_HINT_TO)

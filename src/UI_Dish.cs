@@ -84,8 +84,10 @@ public class UI_Dish : MonoBehaviour
         }
 
         // Only the first hit that is not the dish or a child of it decides the outcome; the dish
-        // either goes to that customer or snaps back to its seat.
-        for (int i = 0; i < resultArray.Count; i++)
+        // either goes to that customer or snaps back to its seat, as it does when no such hit is
+        // found.
+        int i = 0;
+        for (; i < resultArray.Count; i++)
         {
             var go = resultArray[i].gameObject;
             if (go == gameObject)
@@ -119,6 +121,10 @@ public class UI_Dish : MonoBehaviour
             }
             break;
         }   
+        if (i == resultArray.Count)
+        {
+            transform.position = m_OriginPosition;
+        }
     }
 
     public void Disapper(Action onDisappear = null)

@@ -67,6 +67,7 @@ public class UI_FlyingText : MonoBehaviour
         if (string.IsNullOrEmpty(m_TargetString))
         {
             m_TargetText.text = string.Empty;
+            m_IsFlying = false;
             return;
         }
 

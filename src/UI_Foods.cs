@@ -53,9 +53,9 @@ public class UI_Foods : MonoBehaviour {
         // dishes pageNum is 0 and RefreshItems draws nothing.
         pageNum = Mathf.CeilToInt(FoodDataList.Count / 4f);
         if (showLatest) {
-            // With no dish reached yet the method returns before RefreshItems, so the item slots
-            // keep whatever the last open drew.
+            // With no dish reached yet the first page is drawn.
             if (Singleton<GameApplication>.I.Player.ChefModel.dishid <= 0) {
+                RefreshItems();
                 return;
             }
             // FindIndex returns a list position, not a dish id; position 5 is the sixth entry, so

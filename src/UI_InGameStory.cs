@@ -28,19 +28,18 @@ public class UI_InGameStory : MonoBehaviour
         // Pages count from 1, matching the page numbers in image paths and text keys.
         m_CurrIndex = 1;
         m_Data = storyData;
+        m_OnFinish = onFinish;
 
         if (m_Data == null)
         {
             Debug.LogError("no story data!!!");
-            // With no data Finish runs before m_OnFinish is set, so any callback left from an
-            // earlier open fires instead.
+            // With no data the story finishes at once, through this open's callback.
             Finish();
             return;
         }
 
         RefreshPlot();
 
-        m_OnFinish = onFinish;
         Vector3 newPos = transform.position;
         newPos.y = 0f;
         transform.position = newPos;

@@ -112,8 +112,9 @@ public class UI_InGameVipController : MonoBehaviour
         m_TextTimeCountDown.gameObject.SetActive(false);
         m_VipDialog.Setup(m_VipCustomer.ID);
         m_VipCallDish.Setup(m_VipCustomer);
-        // Adds the handler again on every visit; StartServeVip filters by customer and by Visit
-        // state, so extra calls do nothing once serving has begun.
+        // The handler is taken off first, so it is held once however many visits come;
+        // StartServeVip filters by customer and by Visit state.
+        m_VipCustomer.OnClickCustomer -= StartServeVip;
         m_VipCustomer.OnClickCustomer += StartServeVip;
         VipStatus = Status.Visit;
     }
@@ -624,15 +625,18 @@ public class UI_InGameVipController : MonoBehaviour
             for (int i=0; i < custm.CallDishs.Count; i++)
             {
                 var tran = m_CallDishsPos[i];
+                // A hidden slot keeps its place in m_CallDishs, so both lists line up slot for slot.
                 if (custm.CallDishs[i] < 0)
                 {
                     tran.gameObject.SetActive(false);
+                    m_CallDishs.Add(null);
                     continue;
                 }
                 var foodConfig = ConfigManager.I.FoodDataConfig.GetData(m_Customer.CallDishs[i]);
                 if (foodConfig == null)
                 {
                     tran.gameObject.SetActive(false);
+                    m_CallDishs.Add(null);
                     continue;
                 }
 
@@ -656,8 +660,8 @@ public class UI_InGameVipController : MonoBehaviour
 
             var del = m_CallDishs[index];
             m_CallDishs[index] = null;
-            // Writes the index found in m_CallDishs back into the customer's order, so this stays
-            // correct only while the two lists line up slot for slot.
+            // Writes the index found in m_CallDishs back into the customer's order; Setup keeps the
+            // two lists lined up slot for slot.
             m_Customer.CallDishs[index] = -1;
             del.Disapper();
             return true;

@@ -47,8 +47,8 @@ public class UI_Leaflet : MonoBehaviour
 	void Awake()
 	{
 		m_PurchaseMask.SetActive(false);
-		// When the SDK object is missing this returns early, and SetupUI then calls through a null
-		// m_ADFUtil.
+		// When the SDK object is missing this returns early, and SetupUI shows the video as not
+		// available.
 		m_ADFUtil = getAdfurikunMovieRewardUtility();
 		if (m_ADFUtil == null) {
 			return;
@@ -84,7 +84,7 @@ public class UI_Leaflet : MonoBehaviour
 
 		// The free button can be pressed only while a video is loaded; the cooldown check below
 		// decides only the label and the grey overlay.
-		if (m_ADFUtil.isPreparedMovieReward (AD_APP_ID) )
+		if (m_ADFUtil != null && m_ADFUtil.isPreparedMovieReward (AD_APP_ID) )
 		{
 			m_FreeBut.interactable = true;
 			m_FreeButOff.SetActive (false);
@@ -306,8 +306,9 @@ public class UI_Leaflet : MonoBehaviour
 	{
 		if(m_ADFUtil==null)
 		{
-			// Needs a scene object named exactly "AdfurikunMovieRewardUtility".
-			m_ADFUtil = GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>();
+			// Needs a scene object named exactly "AdfurikunMovieRewardUtility"; without one it stays
+			// null.
+			m_ADFUtil = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
 		}
 		return m_ADFUtil;
 	}

@@ -46,6 +46,17 @@ public class UI_MenuItem : MonoBehaviour {
 	private bool m_IsInUsed;
 	private BaseDataConfig.BaseData m_Data;
 
+	// The labels' look as the prefab sets it, put back before each Open.
+	private Color m_NameColor;
+	private Color m_ValueColor;
+	private int m_NameFontSize;
+
+	void Awake () {
+		m_NameColor = m_ItemName.color;
+		m_ValueColor = m_ItemValue.color;
+		m_NameFontSize = m_ItemName.fontSize;
+	}
+
 	/// <summary>
 	/// unlocked and inUse are cached before the switch, so UnLocked and IsInUsed report them even
 	/// when a case returns early.
@@ -58,11 +69,22 @@ public class UI_MenuItem : MonoBehaviour {
 		m_UnLockedBg.SetActive(m_IsUnlocked);
 		m_LockedBg.SetActive(!m_IsUnlocked);
 		m_ItemFlag.SetActive(inUse);
+		// A pooled tile may have shown another entry: what a case below changes for one entry
+		// starts again from the prefab's look.
+		m_ItemImage.gameObject.SetActive(true);
+		m_ItemName.color = m_NameColor;
+		m_ItemValue.color = m_ValueColor;
+		m_ItemName.fontSize = m_NameFontSize;
+		m_ItemName.gameObject.GetComponent<Outline>().enabled = true;
+		m_ItemValue.gameObject.GetComponent<Outline>().enabled = true;
+		m_AnchorInvalid.SetActive(false);
+		m_ClickSprite.GetComponent<Button>().enabled = true;
+		m_ClickSprite.GetComponent<UI_ButtonScale>().enabled = true;
 		switch (m_Type) {
 			case Type.Shop: {
 				ShopDataConfig.Data shopData = m_Data as ShopDataConfig.Data;
-				// A shop tile whose data is not ShopDataConfig.Data returns here after only the
-				// background and flag have been set.
+				// A shop tile whose data is not ShopDataConfig.Data returns here with none of the
+				// shop's own settings made.
 				if (shopData == null) return;
 				bool owned = Singleton<GameApplication>.I.Player.HasOwnedShop(shopData.id);
 				string spname = shopData.filename;
@@ -107,9 +129,7 @@ public class UI_MenuItem : MonoBehaviour {
 				VipDataConfig.Data vipData = m_Data as VipDataConfig.Data;
 				m_ItemName.text = vipData.name;
 				m_ItemName.gameObject.SetActive(true);
-				// Locked VIP tiles hide the image and drop the text outlines. These colour and
-				// outline changes are never undone on the unlocked path, so a reused tile keeps
-				// them.
+				// Locked VIP tiles hide the image and drop the text outlines.
 				if (!unlocked) {
 					m_ItemImage.gameObject.SetActive(false);
 					m_ItemName.color = new Color(1f,1f,0.75f,1f);
@@ -162,11 +182,13 @@ public class UI_MenuItem : MonoBehaviour {
 				m_ItemImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Avatar", Asset.Dress.GetSpriteName(dressData.id), true);
 				m_ItemImage.SetNativeSize();
 				m_ItemImage.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
-				// Dress tiles show a price only while locked; owned dresses keep whatever the
-				// value label last showed.
+				// Dress tiles show a price only while locked.
 				if (!unlocked) {
 					m_ItemValue.text = Singleton<LocalizationManager>.I.Get(LocalizationManager.Message.TEXT_COMMON_VALUE, dressData.value.ToString());
 					m_ItemValue.gameObject.SetActive(true);
+				}
+				else {
+					m_ItemValue.gameObject.SetActive(false);
 				}
 			}
 			break;
@@ -207,7 +229,7 @@ public class UI_MenuItem : MonoBehaviour {
 				m_AnchorInvalid.SetActive(!unlocked);
 
 				// Hidden helpers override all earlier settings: placeholder name, no image or
-				// price, and clicks disabled. The font size of 25 is never reset on reuse.
+				// price, and clicks disabled.
 				if(laborerData.hide.Equals("YES"))
 				{
 					m_ItemName.text  = "COMING SOON";

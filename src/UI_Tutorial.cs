@@ -300,6 +300,7 @@ public class UI_Tutorial : MonoBehaviour
         return;
       }
       m_Owner.m_Arrow.SetActive(true);
+      m_HasWake = true;
       OnClickArrow();
       if (m_Owner.m_Params.Contains("key_trigger"))
       {
@@ -309,7 +310,6 @@ public class UI_Tutorial : MonoBehaviour
           action();
         }
       }
-      m_HasWake = true;
     }
     public override void OnClickArrow()
     {

@@ -57,7 +57,7 @@ public class UI_Vip : MonoBehaviour
             var data = ConfigManager.I.VipDataConfig.list[i];
             // Items line up with config entries by index; if Setup made fewer items than there are
             // entries, the rest are left untouched.
-            if (m_Items.Count <= i) return;
+            if (m_Items.Count <= i) break;
 
             UI_MenuItem item = m_Items[i];
             bool isUnlock = false;

@@ -98,14 +98,16 @@ public class MenuTests : GameTest
     public void TheOwnerPageSellsWearsAndTakesOffADressAndHiresAHelperWhoCooksAlong()
     {
         StartWithGold(10000);
-        Player.unLockedLaborer.Add(1); // as moving to shop 2 (part_unlock 1) does
         Run("click Game Menu", "wait 1", "click Menu Owner", "wait 1", "click UI_MenuItem(Clone)/Click#1", "wait 1");
         Assert.Contains(Dialog(LocalizationManager.Message.BUY_CHEF_DRESS_HINT, "Sailor Suit", 1000), Run("show"));
         Run("click Button Yes", "wait 1", "click Button Yes", "wait 1");
         Assert.Equal(9000, Player.gold);
         Assert.Equal(1, Player.chefDressId);
-        Assert.Contains("image  Sprite: avater_01", Run("show"));
+        var screen = Run("show");
+        Assert.Contains("image  Sprite: avater_01", screen);
+        Assert.DoesNotContain("text   Value: 1000 G", screen);
         Run("click Menu Back", "wait 1");
+        Player.unLockedLaborer.Add(1); // as moving to shop 2 (part_unlock 1) does
         // the fifth dish of the menu is the dress's Salmon Rice
         Assert.Contains("image  Image: food_0004", Run("show"));
 
@@ -117,6 +119,9 @@ public class MenuTests : GameTest
         float speed = Player.CookingSpeed;
         Run("click Tab Laborer", "wait 1", "click UI_MenuItem(Clone)/Click#2", "wait 1");
         Assert.Contains(Dialog(LocalizationManager.Message.LABORER_UNLOCK_HINT), Run("show"));
+        // the helper's tile, shown locked before, no longer looks locked
+        var helper = Object.FindObjectsOfType<UI_MenuItem>().Single(i => i.Data == ConfigManager.I.WorkerDataConfig.GetData(1));
+        Assert.True(helper.transform.Find("Name").GetComponent<UnityEngine.UI.Outline>().enabled);
         Run("click Button OK", "wait 1", "click UI_MenuItem(Clone)/Click#1", "wait 1", "click Button Yes", "wait 1");
         Assert.Equal(8500, Player.gold);
         Assert.Equal(speed + 0.5f, Player.CookingSpeed);
@@ -140,10 +145,14 @@ public class MenuTests : GameTest
     public void TheCollectionPagesListVipsGiftsRecipesGoalsStoriesAndTheOtherPages()
     {
         StartWithGold(0);
-        Player.unlockedVips.AddRange(new[] { 1, 2 });
+        Player.unlockedVips.Add(1);
         Player.acceptVipGoods.Add(1);
-        Run("click Game Menu", "wait 1", "click Menu Vip", "wait 1", "click UI_MenuItem_VIP(Clone)/Click#2", "wait 1");
+        Run("click Game Menu", "wait 1", "click Menu Vip", "wait 1", "click Menu Back", "wait 1");
+        Player.unlockedVips.Add(2);
+        Run("click Menu Vip", "wait 1", "click UI_MenuItem_VIP(Clone)/Click#2", "wait 1");
         var screen = Run("show");
+        // his tile, shown locked before, no longer looks locked
+        Assert.True(Host.FindObject("UI_MenuItem_VIP(Clone)/Value#2").GetComponent<UnityEngine.UI.Outline>().enabled);
         Assert.Contains("text   Vip Num: :2/" + ConfigManager.I.VipDataConfig.list.Count, screen);
         Assert.Contains("text   Present Num: :1", screen);
         Assert.Contains("text   Pop Vip Name: Captain Paws", screen);

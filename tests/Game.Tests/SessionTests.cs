@@ -173,6 +173,8 @@ public class SessionTests : GameTest
         GameRecorder.RecordedGameInfo record;
         SaveData.Load("ingame_data", out record);
         record.vipInfo.startTime = DateTime.Now.AddSeconds(-40).ToString();
+        // his first dish was served before the quit
+        record.vipInfo.callDishIds = new System.Collections.Generic.List<int> { -1, 1, 1 };
         SaveData.Save("ingame_data", record);
 
         Start(6);
@@ -181,6 +183,9 @@ public class SessionTests : GameTest
         // 20 s left, less the real time the start took
         Func<int, string> countdown = s => "text   Vip Countdown: " + LocalizationManager.I.Get(LocalizationManager.Message.INGAME_VIP_COUNTDOWN, s);
         Assert.Contains(screen, l => l == countdown(20) || l == countdown(19));
+
+        Run("drag Anchor Seat 2/UI_Dish(Clone) > Vip Customer", "wait 1");
+        Assert.Equal(new[] { -1, -1, 1 }, UI_InGame.Instance.Recorder.RecordInfo.vipInfo.callDishIds);
     }
 
     [Fact]

@@ -32,7 +32,7 @@ public class TutorialTests : GameTest
     {
         PlayToAwakeChef();
         Run("click Anchor Image", "wait 3");
-        Run(Taps("Image Mask", 2, 3));
+        Run(Taps("Image Mask", 1, 3));
         Run("click Image Mask", "wait 0.5");
         Assert.Equal(Tutorial.Step.MenuIntro, Tutorial.CurrentStep);
         // The lit menu targets are tapped while their page's text still types.
