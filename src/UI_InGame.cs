@@ -828,7 +828,7 @@ public class UI_InGame : IScene
             canAccessChinDon = true;
         }
 
-        AdfurikunMovieRewardUtility mvRewardUtility = GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>();
+        AdfurikunMovieRewardUtility mvRewardUtility = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
         // The badge only shows when a reward movie is ready, even if the cooldown has passed.
         if ((mvRewardUtility == null) || (!mvRewardUtility.isPreparedMovieReward("YOUR_ADFURIKUN_APP_ID")))
         {
