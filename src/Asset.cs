@@ -4,7 +4,7 @@ public class Asset {
 
     public static string GetSpriteFullPath(string atlasName, string spriteName)
     {
-        return "Atlas/" + atlasName + "/" + spriteName;
+        return GameApplication.Path.PATH_ATLAS_ROOT + atlasName + "/" + spriteName;
     }
 
     public class Vip

@@ -91,6 +91,6 @@ public class SceneManager : Singleton<SceneManager>
     {
         // Built from the enum name, e.g. Scene.InGame gives "Prefabs/UI/UI_InGame"; renaming a
         // member needs the prefab renamed too.
-        return "Prefabs/UI/UI_" + scene;
+        return GameApplication.Path.PATH_PREFAB_UI + "UI_" + scene;
     }
 }

@@ -240,14 +240,14 @@ public class SoundManager : Singleton<SoundManager>
 	public AudioClip GetAudioClip(BGM bgm)
 	{
 		string fileName = ConfigManager.I.SoundDataConfig.GetAudioName("BGM",bgm.ToString());
-		string path = "Sound/BGM/" + fileName;
+		string path = GameApplication.Path.PATH_SOUND_BGM + fileName;
 		return Singleton<ResourceManager>.I.Load<AudioClip>(path);
 	}
 	
 	public AudioClip GetAudioClip(SE se)
 	{
 		string fileName = ConfigManager.I.SoundDataConfig.GetAudioName("SE",se.ToString());
-		string path = "Sound/SE/" + fileName;
+		string path = GameApplication.Path.PATH_SOUND_SE + fileName;
 		AudioClip clip = Singleton<ResourceManager>.I.Load<AudioClip>(path);
 		// A missing clip is logged and null is returned to the caller.
 		if(clip == null)
