@@ -12,7 +12,7 @@ public class CsvSerialize
 {
     public class TableStream
     {
-        public List<CsvTable> ctS = new List<CsvTable>();
+        public List<CsvTable> tables = new List<CsvTable>();
         /// <summary>
         /// The first line is the header and must be present, otherwise Split is called on null.
         /// Blank lines are skipped.
@@ -20,8 +20,8 @@ public class CsvSerialize
         public TableStream(string content)
         {
             StringReader sr = new StringReader(content);
-            string KS = sr.ReadLine();
-            List<string> keys = new List<string>(KS.Split(','));
+            string header = sr.ReadLine();
+            List<string> keys = new List<string>(header.Split(','));
             while (true)
             {
                 string data = sr.ReadLine();
@@ -34,7 +34,7 @@ public class CsvSerialize
                 ct.v = new List<string>(data.Split(','));
                 // Every row shares the same header list instance.
                 ct.k = keys;
-                ctS.Add(ct);
+                tables.Add(ct);
             }
         }
     }
@@ -49,8 +49,7 @@ public class CsvSerialize
 
         public void Content(string name, out string output)
         {
-            string result = GetValueByName(name);
-            output = result;
+            output = GetValueByName(name);
         }
         /// <summary>
         /// A failed parse leaves 0, false or 0f, so a missing or bad cell gives the default value
@@ -58,18 +57,15 @@ public class CsvSerialize
         /// </summary>
         public void Content(string name, out int output)
         {
-            string result = GetValueByName(name);
-            int.TryParse(result, out output);
+            int.TryParse(GetValueByName(name), out output);
         }
         public void Content(string name, out float output)
         {
-            string result = GetValueByName(name);
-            float.TryParse(result, NumberStyles.Float, CultureInfo.InvariantCulture, out output);
+            float.TryParse(GetValueByName(name), NumberStyles.Float, CultureInfo.InvariantCulture, out output);
         }
         public void Content(string name, out bool output)
         {
-            string result = GetValueByName(name);
-            bool.TryParse(result, out output);
+            bool.TryParse(GetValueByName(name), out output);
         }
 
         /// <summary>
@@ -116,7 +112,7 @@ public class CsvSerialize
             for (int i = 0; i < values.Length; ++i)
             {
                 bool value;
-                bool.TryParse(values[i], out value); ;
+                bool.TryParse(values[i], out value);
                 result.Add(value);
             }
             output = result;
@@ -148,7 +144,7 @@ public class CsvSerialize
     {
         List<T> result = new List<T>();
         TableStream ts = new TableStream(content);
-        foreach (var ct in ts.ctS)
+        foreach (var ct in ts.tables)
         {
             
             result.Add((T)DeserializeObject(ct, typeof(T)));

@@ -11,9 +11,7 @@ public class ExternalInterface : Singleton<ExternalInterface>
     {
         get
         {
-            string p = string.Empty;
-            p += Application.streamingAssetsPath + "/";
-            return p;
+            return Application.streamingAssetsPath + "/";
         }
     }
 

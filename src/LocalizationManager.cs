@@ -225,7 +225,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
             return string.Empty;
         }
 
-        return m_Dict[realKey][m_LanguageIndex].ToString();
+        return m_Dict[realKey][m_LanguageIndex];
     }
 
     /// <summary>
@@ -234,7 +234,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
     /// </summary>
     public string Get(Message key, params System.Object[] args)
     {
-        return string.Format(Get(key), args).ToString();
+        return string.Format(Get(key), args);
     }
 
     // Update is called once per frame

@@ -14,8 +14,8 @@ public class MyLocalNotification {
 
     public static void PushSimpleNotification(string text, int delay)
     {
-        AndroidJavaClass externclass = new AndroidJavaClass("com.landevel.googleplay.ExternalInterface");;
-        AndroidJavaObject externalInterface = externclass.GetStatic<AndroidJavaObject>("instance");;
+        AndroidJavaClass externclass = new AndroidJavaClass("com.landevel.googleplay.ExternalInterface");
+        AndroidJavaObject externalInterface = externclass.GetStatic<AndroidJavaObject>("instance");
 
         externalInterface.Call("PushNotification",text, delay);
         externclass.Dispose();
@@ -24,8 +24,8 @@ public class MyLocalNotification {
 
     public static void CleanNotifications()
     {
-        AndroidJavaClass externclass = new AndroidJavaClass("com.landevel.googleplay.ExternalInterface");;
-        AndroidJavaObject externalInterface = externclass.GetStatic<AndroidJavaObject>("instance");;
+        AndroidJavaClass externclass = new AndroidJavaClass("com.landevel.googleplay.ExternalInterface");
+        AndroidJavaObject externalInterface = externclass.GetStatic<AndroidJavaObject>("instance");
 
         externalInterface.Call("ClearNotifications");
         externclass.Dispose();

@@ -311,85 +311,73 @@ public class OtherDataConfig : BaseDataConfig
     /// </summary>
     public string WebSiteURL {
         get {
-            string url = DataDic["website_url"];
-            return url;
+            return DataDic["website_url"];
         }
     }
 
     public string TwitterURL {
         get {
-            string url = DataDic["twitter_url"];
-            return url;
+            return DataDic["twitter_url"];
         }
     }
 
     public string LineStampURL {
         get {
-            string url = DataDic["line_stamp_url"];
-            return url;
+            return DataDic["line_stamp_url"];
         }
     }
 
     public string GoodsURL {
         get {
-            string url = DataDic["goods_shop_link"];
-            return url;
+            return DataDic["goods_shop_link"];
         }
     }
 
     public string HowtToURL {
         get {
-            string url = DataDic["howto_url"];
-            return url;
+            return DataDic["howto_url"];
         }
     }
 
     public string ComicsShareTemplate {
         get {
-            string url = DataDic["comics_share_template"];
-            return url;
+            return DataDic["comics_share_template"];
         }
     }
 
     public string ComicsShareLink1 {
         get {
-            string url = DataDic["comics_share_link_1"];
-            return url;
+            return DataDic["comics_share_link_1"];
         }
     }
 
     public string ComicsShareLink2 {
         get {
-            string url = DataDic["comics_share_link_2"];
-            return url;
+            return DataDic["comics_share_link_2"];
         }
     }
 
     public string ComicsShareLink3 {
         get {
-            string url = DataDic["comics_share_link_3"];
-            return url;
+            return DataDic["comics_share_link_3"];
         }
     }
 
     public string ComicsShareLink4 {
         get {
-            string url = DataDic["comics_share_link_4"];
-            return url;
+            return DataDic["comics_share_link_4"];
         }
     }
 
     public string ComicsShareLink5 {
         get {
-            string url = DataDic["comics_share_link_5"];
-            return url;
+            return DataDic["comics_share_link_5"];
         }
     }
 
     public string PicShareTemplate {
         get {
-            string url = DataDic["pic_share_template"];
-            return url;
+            return DataDic["pic_share_template"];
         }
     }
 

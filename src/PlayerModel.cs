@@ -84,14 +84,14 @@ public class PlayerModel
         public bool IsNewToRead
         {
             get { 
-                return state == 1;
+                return state == (int)STATE.READ;
             }
         }
         
         public bool IsRead
         {
             get { 
-                return state == 1 || state == 2;
+                return state == (int)STATE.READ || state == (int)STATE.VIEWED;
             }
         }
     }

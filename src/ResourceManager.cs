@@ -23,9 +23,7 @@ public class ResourceManager : Singleton<ResourceManager> {
             return null;
         }
         UnityEngine.Object loadRes = Resources.Load(path);
-        GameObject outRes = loadRes == null ? null : Instantiate(loadRes) as GameObject;
-
-        return outRes;
+        return loadRes == null ? null : Instantiate(loadRes) as GameObject;
     }
 
 	public void LoadGameAsync(string path, Action<GameObject> onLoad)
@@ -70,8 +68,7 @@ public class ResourceManager : Singleton<ResourceManager> {
         }
 
         ResourceRequest rs = Resources.LoadAsync(path);
-        T loadObj = (T)(System.Object)rs.asset;
-        return loadObj;
+        return (T)(System.Object)rs.asset;
     }
 
     /// <summary>
@@ -85,7 +82,7 @@ public class ResourceManager : Singleton<ResourceManager> {
         StartCoroutine(LoadCoroutine<T>(path, onComplete, cache));
     }
 
-    private T SafeCaset<T>(System.Object srcObj) {
+    private T SafeCast<T>(System.Object srcObj) {
         T convertObj = default(T);
         try
         {
@@ -103,7 +100,7 @@ public class ResourceManager : Singleton<ResourceManager> {
         T resObj = null;
         if (m_CachedResource.ContainsKey(path))
         {
-            resObj = SafeCaset<T>(m_CachedResource[path]);
+            resObj = SafeCast<T>(m_CachedResource[path]);
             if (resObj == null)
             {
                 Debug.LogError("Load resource failed from cached pool (" + path + ")");
@@ -143,11 +140,11 @@ public class ResourceManager : Singleton<ResourceManager> {
         {
             if (m_CachedResource.ContainsKey(path))
             {
-                m_CachedResource[path] = (System.Object)resObj;
+                m_CachedResource[path] = resObj;
             }
             else
             {
-                m_CachedResource.Add(path, (System.Object)resObj);
+                m_CachedResource.Add(path, resObj);
             }
         }
      

@@ -61,7 +61,7 @@ public class Tutorial
     {
         // True only strictly between -1 and 41, so neither NotTutorial nor Complete counts as in
         // progress; undefined stored values also read as NotTutorial and give false.
-        return (int)CurrentStep > (int)(Step.NotTutorial) && (int)CurrentStep < (int)(Step.Complete);
+        return CurrentStep > Step.NotTutorial && CurrentStep < Step.Complete;
     }
 
     public static bool IsGameIntroTuto()
