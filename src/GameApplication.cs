@@ -29,14 +29,14 @@ public class GameApplication : Singleton<GameApplication>
 
     #region Private Fields
     private UI_Menu m_Menu;
-    private PlayerModel m_PlayerMode;
+    private PlayerModel m_PlayerModel;
     private PlayerDataEx m_PlayerEx;
     private UI_Tutorial m_Tuto;
 
     #endregion
     #region properties
     public UI_Menu Menu { get { return m_Menu; } }
-    public PlayerModel Player { get { return m_PlayerMode; } }
+    public PlayerModel Player { get { return m_PlayerModel; } }
     public PlayerDataEx PlayerEx { get { return m_PlayerEx; } }
     public bool InTuto { get; set; }
 
@@ -140,36 +140,36 @@ public class GameApplication : Singleton<GameApplication>
 
     private void LoadPlayerDatas()
     {
-        // On a failed load, m_PlayerMode is presumably the object SaveData hands back and gets
+        // On a failed load, m_PlayerModel is presumably the object SaveData hands back and gets
         // filled with first-run defaults below.
-        if (SaveData.Load<PlayerModel>("player_data", out m_PlayerMode))
+        if (SaveData.Load<PlayerModel>(SaveData.CommonKeys.PlayerData, out m_PlayerModel))
         {
-            m_PlayerMode.RefreshPlayInfo();
+            m_PlayerModel.RefreshPlayInfo();
         }
         else
         {
             // 初始化,为练习开店做准备,有两个初始化店面.
-            m_PlayerMode.chefLevel = 1;
-            m_PlayerMode.shopId = 1;
-            m_PlayerMode.hasReviewGame = false;
+            m_PlayerModel.chefLevel = 1;
+            m_PlayerModel.shopId = 1;
+            m_PlayerModel.hasReviewGame = false;
             Action<int, bool> action = delegate(int id, bool inUse)
             {
                 PlayerModel.UnlockedShop shop = new PlayerModel.UnlockedShop();
                 shop.shopId = id;
                 shop.repairState = 0;
                 shop.isOwned = inUse;
-                m_PlayerMode.unlockedShops.Add(shop);
+                m_PlayerModel.unlockedShops.Add(shop);
             };
             // New players start with shop 1 owned and shop 2 listed but not owned.
             action(1, true);
             action(2, false);
-            m_PlayerMode.RefreshPlayInfo();
+            m_PlayerModel.RefreshPlayInfo();
         }
     }
 
     private void LoadPlayerDatasEx()
     {
-        SaveData.Load<PlayerDataEx>("player_data_ex", out m_PlayerEx);
+        SaveData.Load<PlayerDataEx>(SaveData.CommonKeys.PlayerDataEx, out m_PlayerEx);
     }
 
     private void LoadGameDatas()
@@ -268,14 +268,14 @@ public class GameApplication : Singleton<GameApplication>
 
 	public void DumpGameData()
 	{
-		SaveData.Save("player_data", m_PlayerMode);
-		SaveData.Save("player_data_ex", m_PlayerEx);
+		SaveData.Save(SaveData.CommonKeys.PlayerData, m_PlayerModel);
+		SaveData.Save(SaveData.CommonKeys.PlayerDataEx, m_PlayerEx);
 	}
 
     public void SavePlayerData()
     {
-        SaveData.Save("player_data", m_PlayerMode);
-		SaveData.Save("player_data_ex", m_PlayerEx);
+        SaveData.Save(SaveData.CommonKeys.PlayerData, m_PlayerModel);
+		SaveData.Save(SaveData.CommonKeys.PlayerDataEx, m_PlayerEx);
     }
 
     public UI_Tutorial CreateAndGetTutorial()
@@ -297,16 +297,12 @@ public class GameApplication : Singleton<GameApplication>
 	public bool IsVipCompleted()
 	{
 		// total num.
-		int s1 = ConfigManager.I.VipDataConfig.list.Count;
-		int s2 = Player.unlockedVips.Count;
-		return s1 == s2;
+		return ConfigManager.I.VipDataConfig.list.Count == Player.unlockedVips.Count;
 	}
 	
 	public bool IsVipPresentCompleted()
 	{
 		// total num.
-		int s1 = ConfigManager.I.GiftDataConfig.list.Count;
-		int s2 = Player.acceptVipGoods.Count;
-		return s1 == s2;
+		return ConfigManager.I.GiftDataConfig.list.Count == Player.acceptVipGoods.Count;
 	}
 }

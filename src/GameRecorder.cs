@@ -112,7 +112,7 @@ public class GameRecorder {
 	public void LoadRecord(){
 		// When loading fails, an empty record with HasRecord false replaces whatever was held, so
 		// HasRecord reports no session to resume.
-		if(!SaveData.Load<RecordedGameInfo>("ingame_data", out m_Record)){
+		if(!SaveData.Load<RecordedGameInfo>(SaveData.CommonKeys.InGameData, out m_Record)){
 			 m_Record = new RecordedGameInfo();
 		}
 	}
@@ -218,19 +218,19 @@ public class GameRecorder {
 
 	public void RecordCookingDish(UI_Dish dish, float cookingValue){
 		if(!m_IsStartRecord) return;
-		RecordedDishInfo rci;
+		RecordedDishInfo rdi;
 		// Only a dish still in the Cooking state is matched by food id, so repeated calls for the
 		// same cooking dish update one entry instead of adding more. A new entry gets seat -1, the
 		// value for a dish not yet on a seat.
-		rci = m_Record.dishInfo.Find(d => d.dishId == dish.Food.id &&  d.state == (int)UI_Dish.State.Cooking);
-		if(rci == null){
-			rci = new RecordedDishInfo();
-			rci.dishId = dish.Food.id;
-			rci.state = (int)dish.DishState;
-			rci.seatIndex = -1;
-			m_Record.dishInfo.Add(rci);
+		rdi = m_Record.dishInfo.Find(d => d.dishId == dish.Food.id &&  d.state == (int)UI_Dish.State.Cooking);
+		if(rdi == null){
+			rdi = new RecordedDishInfo();
+			rdi.dishId = dish.Food.id;
+			rdi.state = (int)dish.DishState;
+			rdi.seatIndex = -1;
+			m_Record.dishInfo.Add(rdi);
 		}
-		rci.cookingValue = cookingValue;
+		rdi.cookingValue = cookingValue;
 		DumpData();
 	}
 
@@ -291,7 +291,7 @@ public class GameRecorder {
 	}
 
 	public void SaveGameRecorder(){
-		SaveData.Save<RecordedGameInfo>("ingame_data", m_Record);
+		SaveData.Save<RecordedGameInfo>(SaveData.CommonKeys.InGameData, m_Record);
 	}
 
 

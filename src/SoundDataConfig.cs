@@ -30,15 +30,15 @@ public class SoundDataConfig : BaseDataConfig
 
     public override void LoadConfig(string path)
     {
-        var storyStr = Singleton<ResourceManager>.I.LoadCoroutine<TextAsset>(path).text;
-        if (storyStr == null)
+        var soundStr = Singleton<ResourceManager>.I.LoadCoroutine<TextAsset>(path).text;
+        if (soundStr == null)
         {
-            Debug.LogError("storyStr is null");
+            Debug.LogError("soundStr is null");
         }
-        m_DataList = CsvSerialize.Deserilizer<Data>(storyStr);
+        m_DataList = CsvSerialize.Deserilizer<Data>(soundStr);
         if (m_DataList == null)
         {
-            Debug.LogError("storyStr list csvserialize is null");
+            Debug.LogError("soundStr list csvserialize is null");
         }
     }
 
@@ -51,7 +51,7 @@ public class SoundDataConfig : BaseDataConfig
 		Data data = m_DataList.Find (item => { return (item.type.Equals(type) && item.keyword.Equals(symbol));});
         if (data == null)
         {
-            Debug.Log("story Not Find in config");
+            Debug.Log("sound Not Find in config");
             return string.Empty;
         }
         return data.filename;

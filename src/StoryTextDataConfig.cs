@@ -34,12 +34,12 @@ public class StoryTextDataConfig : BaseDataConfig
         // Cleared before refilling because Add throws on keys already present. A duplicate id in
         // the CSV still throws.
         DataDic.Clear();
-        var otherStr = Singleton<ResourceManager>.I.LoadCoroutine<TextAsset>(path).text;
-        if (otherStr == null)
-            Debug.LogError("otherStr is null");
-        list = CsvSerialize.Deserilizer<Data>(otherStr);
+        var storyTextStr = Singleton<ResourceManager>.I.LoadCoroutine<TextAsset>(path).text;
+        if (storyTextStr == null)
+            Debug.LogError("storyTextStr is null");
+        list = CsvSerialize.Deserilizer<Data>(storyTextStr);
         if (list == null)
-            Debug.LogError("otherStr list csvserialize is null");
+            Debug.LogError("storyTextStr list csvserialize is null");
         for (int i = 0; i < list.Count; i++)
             DataDic.Add(list[i].id, list[i].value);
     }

@@ -55,7 +55,7 @@ public class WorkerDataConfig : BaseDataConfig
 		Data data = null;
 		data = list.Find (item => item.chara_id == chara_id);
 		if (data == null)
-			Debug.Log ("avatar Not Find in config");
+			Debug.Log ("worker Not Find in config");
 		return data;
 	}
 }
