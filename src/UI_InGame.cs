@@ -138,9 +138,7 @@ public class UI_InGame : IScene
     {
         get
         {
-            int count = 0;
-            count += m_DishBar.CurrDishCount;
-            return count;
+            return m_DishBar.CurrDishCount;
         }
     }
     private List<GameRecorder.RecordedCatTwitterInfo> DelayPushTwitter
@@ -187,7 +185,7 @@ public class UI_InGame : IScene
     private void SetupInGameData()
     {
         GameApplication.I.Player.RefreshPlayInfo();
-        if (!SaveData.Load("shop_info_add", out m_ShopInfoAdd))
+        if (!SaveData.Load(SaveData.CommonKeys.ShopInfoAdd, out m_ShopInfoAdd))
         {
             m_ShopInfoAdd.ctmSpawnInterval = 5f;
             m_ShopInfoAdd.customerIds = ConfigManager.Default.CUSTOMER_LIST;
@@ -245,9 +243,7 @@ public class UI_InGame : IScene
 
         // This assumes at least one valid dish id. An empty list would throw on indexing.
         int randomIndex = UnityEngine.Random.Range(0, availableDishList.Count);
-        int dishId = availableDishList[randomIndex];
-
-        return dishId;
+        return availableDishList[randomIndex];
     }
 
     void FixedUpdate()
@@ -323,8 +319,7 @@ public class UI_InGame : IScene
     private int m_CookhouseId;
     int GetCookHouseId()
     {
-        int cookhouseId = GameApplication.I.Player.DishStockNum;
-        return cookhouseId;
+        return GameApplication.I.Player.DishStockNum;
     }
 
     int GetCookhouseBgId()
@@ -648,7 +643,7 @@ public class UI_InGame : IScene
             return;
         }
 
-        if (achievement.type.Equals("MAIN") && achievement.unlock_story.Equals("YES"))
+        if (achievement.type.Equals(Refer.GoalType.MSTYPE) && achievement.unlock_story.Equals(Refer.YesNo.YES))
         {
             // Main story achievements above id 7 wait until achievement 7 is unlocked. They are
             // held in the limited queue until then.
@@ -669,7 +664,7 @@ public class UI_InGame : IScene
             }
         }
 
-        if (achievement.unlock_story == "YES")
+        if (achievement.unlock_story == Refer.YesNo.YES)
         {
             SoundManager.I.PlaySound(SoundManager.SE.UNLOCK_ACHIEVEMENT);
         }
@@ -686,12 +681,12 @@ public class UI_InGame : IScene
         }
 
         bool isSubTo = false;
-        if (achievement.type.Equals("MAIN") && achievement.unlock_story.Equals("YES"))
+        if (achievement.type.Equals(Refer.GoalType.MSTYPE) && achievement.unlock_story.Equals(Refer.YesNo.YES))
         {
             GameApplication.I.Player.unLockMainStoryIndex++;
             isSubTo = false;
         }
-        else if (achievement.type.Equals("SUB") && achievement.unlock_story.Equals("YES"))
+        else if (achievement.type.Equals(Refer.GoalType.SBTYPE) && achievement.unlock_story.Equals(Refer.YesNo.YES))
         {
             GameApplication.I.Player.unLockSubStoryIndex++;
             isSubTo = true;
@@ -701,7 +696,7 @@ public class UI_InGame : IScene
 
         // Story unlocks open the Goal page. When the menu is already open, it is closed first,
         // then reopened.
-        if ("YES".Equals(achievement.unlock_story))
+        if (Refer.YesNo.YES.Equals(achievement.unlock_story))
         {
             if (GameApplication.I.Menu.IsShowing)
             {
@@ -812,9 +807,9 @@ public class UI_InGame : IScene
     private void CheckChinDonTime()
     {
         bool canAccessChinDon = false;
-        if (SaveData.HasSaveKey("but_ad_time"))
+        if (SaveData.HasSaveKey(SaveData.CommonKeys.LastBuyAdTime))
         {
-            DateTime chinDonTime = Utils.ParseTime(SaveData.GetString("but_ad_time"));
+            DateTime chinDonTime = Utils.ParseTime(SaveData.GetString(SaveData.CommonKeys.LastBuyAdTime));
             TimeSpan span = DateTime.Now - chinDonTime;
             // The cooldown is set in hours. Example: a value of 2 means 7200 seconds since the
             // last ad.
@@ -1059,7 +1054,7 @@ public class UI_InGame : IScene
 
         foreach (GameRecorder.RecordedCoinInfo coinInfo in Recorder.RecordInfo.coinInfo)
         {
-            UI_Coin coin = GameApplication.I.InitiateWithParent<UI_Coin>("Prefabs/UI/UI_Coin", m_Cookhouse.m_PayArea[coinInfo.coinPoolIndex]);
+            UI_Coin coin = GameApplication.I.InitiateWithParent<UI_Coin>(GameApplication.Path.PATH_PREFAB_UI + "UI_Coin", m_Cookhouse.m_PayArea[coinInfo.coinPoolIndex]);
             UI_Coin.CoinData data = new UI_Coin.CoinData(coinInfo.mantissa, coinInfo.exponent);
             coin.Open(data, coinInfo.coinPoolIndex);
             coin.transform.localPosition = coinInfo.coinPosition;
@@ -1203,7 +1198,7 @@ public class UI_InGame : IScene
                     continue;
                 }
 
-                UI_Dish d = GameApplication.I.InitiateWithParent<UI_Dish>("Prefabs/UI/UI_Dish", m_Cookhouse.m_DishBar.transform);
+                UI_Dish d = GameApplication.I.InitiateWithParent<UI_Dish>(GameApplication.Path.PATH_PREFAB_UI + "UI_Dish", m_Cookhouse.m_DishBar.transform);
                 d.Open(ConfigManager.I.FoodDataConfig.GetData(dish.dishId));
                 bool placeOk = m_DishBar.PlaceDishAtSeat(d, dish.seatIndex, null);
                 if (!placeOk)
@@ -1345,7 +1340,7 @@ public class UI_InGame : IScene
                     continue;
                 }
 
-                UI_Dish d = GameApplication.I.InitiateWithParent<UI_Dish>("Prefabs/UI/UI_Dish", m_Cookhouse.m_DishBar.transform);
+                UI_Dish d = GameApplication.I.InitiateWithParent<UI_Dish>(GameApplication.Path.PATH_PREFAB_UI + "UI_Dish", m_Cookhouse.m_DishBar.transform);
                 d.Open(ConfigManager.I.FoodDataConfig.GetData(dish.dishId));
                 bool placeOk = m_DishBar.PlaceDishAtSeat(d, dish.seatIndex, null);
                 if (!placeOk)
@@ -1438,7 +1433,7 @@ public class UI_InGame : IScene
     {
         m_CookhouseId = GetCookHouseId();
         // The prefab name uses a two-digit cookhouse number. Example: 3 becomes UI_Cookhouse_03.
-        string path = "Prefabs/UI/UI_Cookhouse_" + String.Format("{0:D2}", m_CookhouseId);
+        string path = GameApplication.Path.PATH_PREFAB_UI + "UI_Cookhouse_" + String.Format("{0:D2}", m_CookhouseId);
         m_Cookhouse = GameApplication.I.InitiateWithParent<UI_Cookhouse>(path, m_AnchorCookhouse);
         if (m_Cookhouse == null)
         {
@@ -1456,7 +1451,7 @@ public class UI_InGame : IScene
 
     private void SetupCookhouseBg()
     {
-        m_GameBg.sprite = ResourceManager.I.Load<Sprite>("Textures/Cookhouse/shop_bg_" + String.Format("{0:D2}", GetCookhouseBgId()));
+        m_GameBg.sprite = ResourceManager.I.Load<Sprite>(GameApplication.Path.PATH_TEX_COOKHOUSE + "shop_bg_" + String.Format("{0:D2}", GetCookhouseBgId()));
         m_GameBg.SetNativeSize();
         RectTransform bgRT = m_GameBg.GetComponent<RectTransform>();
         bgRT.anchorMin = Vector2.zero;
@@ -1485,7 +1480,7 @@ public class UI_InGame : IScene
         m_Cookhouse.m_AnchorLaborer.GetComponent<GridLayoutGroup>().enabled = false;
         foreach (int laborerid in GameApplication.I.Player.hiredLaborer)
         {
-            UI_Laborer laborer = GameApplication.I.InitiateWithParent<UI_Laborer>("Prefabs/UI/UI_Laborer", m_Cookhouse.m_AnchorLaborer.transform);
+            UI_Laborer laborer = GameApplication.I.InitiateWithParent<UI_Laborer>(GameApplication.Path.PATH_PREFAB_UI + "UI_Laborer", m_Cookhouse.m_AnchorLaborer.transform);
             RectTransform rtLaborer = laborer.GetComponent<RectTransform>();
 
             rtLaborer.anchorMin = new Vector3(0f, 1f);
@@ -1612,7 +1607,7 @@ public class UI_InGame : IScene
     private UI_Customer SpawnCustomer(int id, int queueIndex, int callDishFlag)
     {
         UI_CustomerQueue queue = m_CtmQueues[queueIndex];
-        UI_Customer ctm = GameApplication.I.InitiateWithParent<UI_Customer>("Prefabs/UI/UI_Customer", queue.transform);
+        UI_Customer ctm = GameApplication.I.InitiateWithParent<UI_Customer>(GameApplication.Path.PATH_PREFAB_UI + "UI_Customer", queue.transform);
 
         ctm.Open(id, Refer.CustomerType.Normal, () =>
             {
@@ -1685,7 +1680,7 @@ public class UI_InGame : IScene
 
     private UI_Customer SpawnVipCustomer(int id, bool randomDish=true)
     {
-        UI_Customer ctm = GameApplication.I.InitiateWithParent<UI_Customer>("Prefabs/UI/UI_Customer", m_InGameVip.GetVipAnchor());
+        UI_Customer ctm = GameApplication.I.InitiateWithParent<UI_Customer>(GameApplication.Path.PATH_PREFAB_UI + "UI_Customer", m_InGameVip.GetVipAnchor());
         ctm.Open(id, Refer.CustomerType.Vip, null);
         ctm.Queue = null;
         ctm.QueueIndex = m_IndexCurrQueue;
@@ -1703,7 +1698,7 @@ public class UI_InGame : IScene
     {
         if (food == null)
         {
-            Debug.LogError("[UI_InGame] => CookingDish: Food is null! ");
+            Debug.LogError(LOG_TAG + "CookingDish: Food is null! ");
             return;
         }
 
@@ -1799,7 +1794,7 @@ public class UI_InGame : IScene
 
         if (m_ShareToFriendPop == null)
         {
-            Singleton<GameApplication>.I.InitiateWithParentAsync<UI_ShareToFriend>("Prefabs/UI/UI_Share2Friend", Singleton<CanvasManager>.I.SysCanvas.transform, (ret) =>
+            Singleton<GameApplication>.I.InitiateWithParentAsync<UI_ShareToFriend>(GameApplication.Path.PATH_PREFAB_UI + "UI_Share2Friend", Singleton<CanvasManager>.I.SysCanvas.transform, (ret) =>
                 {
                     if (ret == null)
                     {
@@ -1851,7 +1846,7 @@ public class UI_InGame : IScene
 
         if (m_AdWhenNoCustomer == null)
         {
-            Singleton<GameApplication>.I.InitiateWithParentAsync<UI_PRPop>("Prefabs/UI/UI_PR_Pop", Singleton<CanvasManager>.I.SysCanvas.transform, (ret) =>
+            Singleton<GameApplication>.I.InitiateWithParentAsync<UI_PRPop>(GameApplication.Path.PATH_PREFAB_UI + "UI_PR_Pop", Singleton<CanvasManager>.I.SysCanvas.transform, (ret) =>
                 {
                     if (ret == null)
                     {
@@ -1965,7 +1960,7 @@ public class UI_InGame : IScene
 
         if (m_ReviewAppPop == null)
         {
-            Singleton<GameApplication>.I.InitiateWithParentAsync<UI_ReviewApp>("Prefabs/UI/UI_ReviewApp", Singleton<CanvasManager>.I.SysCanvas.transform, (ret) =>
+            Singleton<GameApplication>.I.InitiateWithParentAsync<UI_ReviewApp>(GameApplication.Path.PATH_PREFAB_UI + "UI_ReviewApp", Singleton<CanvasManager>.I.SysCanvas.transform, (ret) =>
                 {
                     if (ret == null)
                     {
@@ -2022,7 +2017,7 @@ public class UI_InGame : IScene
 
         if (m_AdWhenMenuClosed == null)
         {
-            Singleton<GameApplication>.I.InitiateWithParentAsync<UI_AdModileClose>("Prefabs/UI/UI_AdModileClose", Singleton<CanvasManager>.I.SysCanvas.transform, (ret) =>
+            Singleton<GameApplication>.I.InitiateWithParentAsync<UI_AdModileClose>(GameApplication.Path.PATH_PREFAB_UI + "UI_AdModileClose", Singleton<CanvasManager>.I.SysCanvas.transform, (ret) =>
                 {
                     if (ret == null)
                     {
@@ -2510,7 +2505,7 @@ public class UI_InGame : IScene
             }
             else
             {
-                UI_Dish d = GameApplication.I.InitiateWithParent<UI_Dish>("Prefabs/UI/UI_Dish", m_Cookhouse.m_DishBar.DishSeats[dish.seatIndex].m_AnchorDish);
+                UI_Dish d = GameApplication.I.InitiateWithParent<UI_Dish>(GameApplication.Path.PATH_PREFAB_UI + "UI_Dish", m_Cookhouse.m_DishBar.DishSeats[dish.seatIndex].m_AnchorDish);
                 d.Open(ConfigManager.I.FoodDataConfig.GetData(dish.dishId));
                 bool placeOk = m_DishBar.PlaceDish(d, null);
                 if (!placeOk)
@@ -2671,7 +2666,7 @@ public class UI_InGame : IScene
                     }
 
                     Hashtable args = new Hashtable();
-                    args.Add("key_trigger", (Action)(() =>
+                    args.Add(UI_Tutorial.KEY_CLICK_TRIGGER, (Action)(() =>
                             {
                                 if (NumCurrCustomer <= 0)
                                 {
@@ -2679,7 +2674,7 @@ public class UI_InGame : IScene
                                 }
                             }));
 
-                    args.Add("key_callback", (Action)(() =>
+                    args.Add(UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                             {
                                 if (m_Chef.ChefState == UI_Chef.State.Cooking)
                                 {
@@ -2692,7 +2687,7 @@ public class UI_InGame : IScene
                     return true;
                 }
             case Tutorial.Step.Cooking:
-                return CheckAndShowTuto(Tutorial.IsCookingTuto(), Utils.Prop(new Hashtable(), "key_callback", (Action)(() =>
+                return CheckAndShowTuto(Tutorial.IsCookingTuto(), Utils.Prop(new Hashtable(), UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                         {
                             CheckTuto(Tutorial.Step.ChefIntro);
                         })));
@@ -2707,8 +2702,8 @@ public class UI_InGame : IScene
                     pos.x -= 0.05f;
 
                     Hashtable hash = new Hashtable();
-                    hash.Add("key_position", pos);
-                    hash.Add("key_callback", (Action)(() =>
+                    hash.Add(UI_Tutorial.KEY_CIRCLE_POS, pos);
+                    hash.Add(UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                             {
                                 CheckTuto(Tutorial.Step.BenchInto);
                             }));
@@ -2723,7 +2718,7 @@ public class UI_InGame : IScene
                     }
 
                     Vector3 pos = CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_Cookhouse.m_DishBar.DishSeats[0].m_AnchorDish.position);
-                    return CheckAndShowTuto(Tutorial.IsBenchIntroTuto(), Utils.Prop(Utils.Prop(new Hashtable(), "key_position", pos), "key_callback", (Action)(() =>
+                    return CheckAndShowTuto(Tutorial.IsBenchIntroTuto(), Utils.Prop(Utils.Prop(new Hashtable(), UI_Tutorial.KEY_CIRCLE_POS, pos), UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                             {
                                 if (Tutorial.IsMadeDishTuto() && GameApplication.I.Player.totalMadeDishNum >= 1)
                                 {
@@ -2740,8 +2735,8 @@ public class UI_InGame : IScene
                     }
                     Vector3 pos = CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_Cookhouse.m_DishBar.DishSeats[0].Dish.transform.position);
                     Hashtable hash = new Hashtable();
-                    hash.Add("key_position", pos);
-                    hash.Add("key_callback", (Action)(() =>
+                    hash.Add(UI_Tutorial.KEY_CIRCLE_POS, pos);
+                    hash.Add(UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                             {
                                 Tutorial.DumpTutoStep();
                             }));
@@ -2749,7 +2744,7 @@ public class UI_InGame : IScene
                     return CheckAndShowTuto(Tutorial.IsMadeDishTuto(), hash);
                 }
             case Tutorial.Step.PayDish:
-                return CheckAndShowTuto(Tutorial.IsPayDishTuto(), Utils.Prop(new Hashtable(), "key_callback", (Action)(() =>
+                return CheckAndShowTuto(Tutorial.IsPayDishTuto(), Utils.Prop(new Hashtable(), UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                         {
                             if (NumCurrCustomer <= 0)
                             {
@@ -2763,12 +2758,12 @@ public class UI_InGame : IScene
                             }
                         })));
             case Tutorial.Step.CallDish:
-                return CheckAndShowTuto(Tutorial.IsCallDishTuto(), Utils.Prop(new Hashtable(), "key_callback", (Action)(() =>
+                return CheckAndShowTuto(Tutorial.IsCallDishTuto(), Utils.Prop(new Hashtable(), UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                         {
                             Tutorial.DumpTutoStep();
                         })));
             case Tutorial.Step.Feed:
-                return CheckAndShowTuto(Tutorial.IsFeedTuto(), Utils.Prop(new Hashtable(), "key_callback", (Action)(() =>
+                return CheckAndShowTuto(Tutorial.IsFeedTuto(), Utils.Prop(new Hashtable(), UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                         {
                             CheckTuto(Tutorial.Step.GoldIntro);
                         })));
@@ -2781,7 +2776,7 @@ public class UI_InGame : IScene
                     Vector3 pos = CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_InGameInfo.GetCoinFlyPos());
                     pos.x -= 0.08f;
                     Hashtable hash = new Hashtable();
-                    Utils.Prop(Utils.Prop(hash, "key_position", pos), "key_callback", (Action)(() =>
+                    Utils.Prop(Utils.Prop(hash, UI_Tutorial.KEY_CIRCLE_POS, pos), UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                             {
                                 CheckTuto(Tutorial.Step.LevelIntro);
                             }));
@@ -2795,14 +2790,14 @@ public class UI_InGame : IScene
                         return false;
                     }
 
-                    Vector3 level = CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_InGameInfo.GetLevelInfoPos());
-                    Vector3 dish = CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_InGameInfo.GetDishNumPos());
-                    level.x += 0.02f;
+                    Vector3 levelPos = CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_InGameInfo.GetLevelInfoPos());
+                    Vector3 dishNumPos = CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_InGameInfo.GetDishNumPos());
+                    levelPos.x += 0.02f;
                     // The pointer sits halfway between the level label and the dish counter,
                     // shifted slightly right.
-                    level.y = (level.y + dish.y) / 2;
+                    levelPos.y = (levelPos.y + dishNumPos.y) / 2;
                     Hashtable hash = new Hashtable();
-                    Utils.Prop(Utils.Prop(hash, "key_position", level), "key_callback", (Action)(() =>
+                    Utils.Prop(Utils.Prop(hash, UI_Tutorial.KEY_CIRCLE_POS, levelPos), UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                             {
                                 if (m_Chef.ChefState == UI_Chef.State.Sleep)
                                 {
@@ -2814,7 +2809,7 @@ public class UI_InGame : IScene
                     return CheckAndShowTuto(Tutorial.IsLevelIntroTuto(), hash);
                 }
             case Tutorial.Step.ChefSleep:
-                return CheckAndShowTuto(Tutorial.IsChefSleepTuto(), Utils.Prop(new Hashtable(), "key_callback", (Action)(() =>
+                return CheckAndShowTuto(Tutorial.IsChefSleepTuto(), Utils.Prop(new Hashtable(), UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                         {
                             CheckTuto(Tutorial.Step.AwakeChef);
                         })));
@@ -2827,12 +2822,12 @@ public class UI_InGame : IScene
 
                     Vector3 pos = CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_Chef.transform.FindChild("Anchor Image").position);
                     Hashtable hash = new Hashtable();
-                    hash.Add("key_position", pos);
-                    hash.Add("key_trigger", (Action)(() =>
+                    hash.Add(UI_Tutorial.KEY_CIRCLE_POS, pos);
+                    hash.Add(UI_Tutorial.KEY_CLICK_TRIGGER, (Action)(() =>
                             {
                                 StartCoroutine(TmpAwakeChef());
                             }));
-                    hash.Add("key_callback", (Action)(() =>
+                    hash.Add(UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                             {
                                 CheckTuto(Tutorial.Step.MenuIntro);
                             }));
@@ -2893,16 +2888,16 @@ public class UI_InGame : IScene
                     };
 
                     Hashtable hash = new Hashtable();
-                    hash.Add("key_position", CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_BtnMenu.transform.position));
-                    hash.Add("key_trigger", triggerAction);
-                    hash.Add("key_callback", (Action)(() =>
+                    hash.Add(UI_Tutorial.KEY_CIRCLE_POS, CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_BtnMenu.transform.position));
+                    hash.Add(UI_Tutorial.KEY_CLICK_TRIGGER, triggerAction);
+                    hash.Add(UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                             {
                             }));
 
                     return CheckAndShowTuto(Tutorial.IsMenuIntroTuto(), hash);
                 }
             case Tutorial.Step.After_MenuIntro:
-                return CheckAndShowTuto(Tutorial.IsAfterMenuIntroTuto(), Utils.Prop(new Hashtable(), "key_callback", (Action)(() =>
+                return CheckAndShowTuto(Tutorial.IsAfterMenuIntroTuto(), Utils.Prop(new Hashtable(), UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                         {
                             CheckTuto(Tutorial.Step.MenuIntro2);
                         })));
@@ -2949,9 +2944,9 @@ public class UI_InGame : IScene
                     };
 
                     Hashtable hash = new Hashtable();
-                    hash.Add("key_position", CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_BtnMenu.transform.position));
-                    hash.Add("key_trigger", triggerAction);
-                    hash.Add("key_callback", callback);
+                    hash.Add(UI_Tutorial.KEY_CIRCLE_POS, CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_BtnMenu.transform.position));
+                    hash.Add(UI_Tutorial.KEY_CLICK_TRIGGER, triggerAction);
+                    hash.Add(UI_Tutorial.KEY_FINISH_CALLBACK, callback);
 
                     return CheckAndShowTuto(Tutorial.IsMenuIntro2Tuto(), hash);
                 }
@@ -2990,9 +2985,9 @@ public class UI_InGame : IScene
 
                     Hashtable hash = new Hashtable();
                     Vector3 chindonPos = CanvasManager.I.CanvasCamera.WorldToViewportPoint(m_BtnChinDon.transform.position);
-                    hash.Add("key_position", chindonPos);
-                    hash.Add("key_trigger", triggerAction);
-                    hash.Add("key_callback", callback);
+                    hash.Add(UI_Tutorial.KEY_CIRCLE_POS, chindonPos);
+                    hash.Add(UI_Tutorial.KEY_CLICK_TRIGGER, triggerAction);
+                    hash.Add(UI_Tutorial.KEY_FINISH_CALLBACK, callback);
 
                     // This step always shows. The check at the top of the case is the only guard.
                     return CheckAndShowTuto(true, hash);
@@ -3022,8 +3017,8 @@ public class UI_InGame : IScene
                     };
 
                     Hashtable hash = new Hashtable();
-                    hash.Add("key_trigger", triggerAction);
-                    hash.Add("key_callback", (Action)(() =>
+                    hash.Add(UI_Tutorial.KEY_CLICK_TRIGGER, triggerAction);
+                    hash.Add(UI_Tutorial.KEY_FINISH_CALLBACK, (Action)(() =>
                             {
                                 Tutorial.DumpTutoStep();
                             }));

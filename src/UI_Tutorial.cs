@@ -32,7 +32,7 @@ public class UI_Tutorial : MonoBehaviour
       // Text rows are keyed by CurrentStep + innerStep, so the enum gap to NextStep is the page
       // count. If CurrentStep were 10 and NextStep 13, rows 10, 11 and 12 show, and the third
       // advance gives 10 + 3 >= 13, which finishes.
-      return (int)(Tutorial.CurrentStep + innerStep) >= (int)NextStep();
+      return (Tutorial.CurrentStep + innerStep) >= NextStep();
     }
     public virtual void OnClickArrow()
     {
@@ -79,7 +79,7 @@ public class UI_Tutorial : MonoBehaviour
       m_Owner.m_AnchorTutoTextObj.SetActive(true);
       RefreshTutoText();
       // Radius 0 removes the highlight. Taps anywhere on the mask then advance.
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0f);
     }
     public override void OnClickMask()
     {
@@ -95,9 +95,9 @@ public class UI_Tutorial : MonoBehaviour
       m_Owner.m_Finger.gameObject.SetActive(true);
       m_Owner.m_AnchorTutoTextObj.SetActive(true);
       Vector3 startPos = Vector3.zero;
-      if (m_Owner.m_Params.Contains("key_position"))
+      if (m_Owner.m_Params.Contains(KEY_CIRCLE_POS))
       {
-        startPos = (Vector3)m_Owner.m_Params["key_position"];
+        startPos = (Vector3)m_Owner.m_Params[KEY_CIRCLE_POS];
       }
       // key_position is a viewport point (0 to 1), and zero, the bottom-left corner, is the
       // default. It is converted into the finger anchor parent's local space, so the offsets in
@@ -126,9 +126,9 @@ public class UI_Tutorial : MonoBehaviour
       if (innerStep == 0 && !m_HasSpawn)
       {
         m_HasSpawn = true;
-        if (m_Owner.m_Params.Contains("key_trigger"))
+        if (m_Owner.m_Params.Contains(KEY_CLICK_TRIGGER))
         {
-          Action action = (Action)m_Owner.m_Params["key_trigger"];
+          Action action = (Action)m_Owner.m_Params[KEY_CLICK_TRIGGER];
           if (action != null)
           {
             action();
@@ -155,9 +155,9 @@ public class UI_Tutorial : MonoBehaviour
   {
     protected override void SetupLightUI(Vector3 basePos, Vector3 baseFingerPos)
     {
-      m_Owner.m_MaskMat.SetVector("_Position", basePos);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0.15f);
-      m_Owner.m_MaskMat.SetFloat("_Scale", 0.6f * m_Owner.BASE_SCALE);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, basePos);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0.15f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SCALE, 0.6f * m_Owner.BASE_SCALE);
       // Places the finger 150 units left of the lit spot, rotated to point at it.
       baseFingerPos.x -= 150f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
@@ -174,9 +174,9 @@ public class UI_Tutorial : MonoBehaviour
   {
     protected override void SetupLightUI(Vector3 basePos, Vector3 baseFingerPos)
     {
-      m_Owner.m_MaskMat.SetVector("_Position", basePos);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0.2f);
-      m_Owner.m_MaskMat.SetFloat("_Scale", m_Owner.BASE_SCALE);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, basePos);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0.2f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SCALE, m_Owner.BASE_SCALE);
       baseFingerPos.x -= 150f;
       baseFingerPos.y += 150f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
@@ -193,9 +193,9 @@ public class UI_Tutorial : MonoBehaviour
   {
     protected override void SetupLightUI(Vector3 basePos, Vector3 baseFingerPos)
     {
-      m_Owner.m_MaskMat.SetVector("_Position", basePos);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0.2f);
-      m_Owner.m_MaskMat.SetFloat("_Scale", m_Owner.BASE_SCALE);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, basePos);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0.2f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SCALE, m_Owner.BASE_SCALE);
       baseFingerPos.x -= 150f;
       baseFingerPos.y += 150f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
@@ -236,9 +236,9 @@ public class UI_Tutorial : MonoBehaviour
   {
     protected override void SetupLightUI(Vector3 basePos, Vector3 baseFingerPos)
     {
-      m_Owner.m_MaskMat.SetVector("_Position", basePos);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0.2f);
-      m_Owner.m_MaskMat.SetFloat("_Scale", 5f * m_Owner.BASE_SCALE);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, basePos);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0.2f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SCALE, 5f * m_Owner.BASE_SCALE);
       baseFingerPos.y -= 70f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
@@ -257,8 +257,8 @@ public class UI_Tutorial : MonoBehaviour
       // baseFingerPos is a struct copy, so the base class's y -= 70 does not carry over. The
       // finger ends 100 units below the anchor, not 170.
       base.SetupLightUI(basePos, baseFingerPos);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0.2f);
-      m_Owner.m_MaskMat.SetFloat("_Scale", 3f * m_Owner.BASE_SCALE);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0.2f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SCALE, 3f * m_Owner.BASE_SCALE);
       baseFingerPos.y -= 100f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
     }
@@ -284,8 +284,8 @@ public class UI_Tutorial : MonoBehaviour
       base.SetupLightUI(basePos, baseFingerPos);
       // The arrow stays hidden until the lit area is tapped.
       m_Owner.m_Arrow.SetActive(false);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0.2f);
-      m_Owner.m_MaskMat.SetFloat("_Scale", m_Owner.BASE_SCALE);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0.2f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SCALE, m_Owner.BASE_SCALE);
     }
     public override void OnClickMask()
     {
@@ -302,9 +302,9 @@ public class UI_Tutorial : MonoBehaviour
       m_Owner.m_Arrow.SetActive(true);
       m_HasWake = true;
       OnClickArrow();
-      if (m_Owner.m_Params.Contains("key_trigger"))
+      if (m_Owner.m_Params.Contains(KEY_CLICK_TRIGGER))
       {
-        Action action = (Action)m_Owner.m_Params["key_trigger"];
+        Action action = (Action)m_Owner.m_Params[KEY_CLICK_TRIGGER];
         if (action != null)
         {
           action();
@@ -331,9 +331,9 @@ public class UI_Tutorial : MonoBehaviour
     protected override void SetupLightUI(Vector3 basePos, Vector3 baseFingerPos)
     {
       m_Owner.m_Arrow.SetActive(false);
-      m_Owner.m_MaskMat.SetVector("_Position", basePos);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0.2f);
-      m_Owner.m_MaskMat.SetFloat("_Scale", m_Owner.BASE_SCALE);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, basePos);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0.2f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SCALE, m_Owner.BASE_SCALE);
       baseFingerPos.y -= 150f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
@@ -345,7 +345,7 @@ public class UI_Tutorial : MonoBehaviour
       // viewport.
       Vector3 viewportPos = Singleton<CanvasManager>.I.CanvasCamera.WorldToViewportPoint(Singleton<GameApplication>.I.Menu.m_ShopIcon.transform.position);
       Vector3 baseFingerPos = m_Owner.m_AnchorFingerObj.transform.parent.InverseTransformPoint(Singleton<CanvasManager>.I.CanvasCamera.ViewportToWorldPoint(viewportPos));
-      m_Owner.m_MaskMat.SetVector("_Position", viewportPos);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, viewportPos);
       baseFingerPos.y -= 150f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
@@ -357,7 +357,7 @@ public class UI_Tutorial : MonoBehaviour
       // Highlights the second shop entry (index 1).
       Vector3 viewportPos = Singleton<CanvasManager>.I.CanvasCamera.WorldToViewportPoint(Singleton<GameApplication>.I.Menu.MenuShop.Shops[1].transform.position);
       Vector3 baseFingerPos = m_Owner.m_AnchorFingerObj.transform.parent.InverseTransformPoint(Singleton<CanvasManager>.I.CanvasCamera.ViewportToWorldPoint(viewportPos));
-      m_Owner.m_MaskMat.SetVector("_Position", viewportPos);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, viewportPos);
       baseFingerPos.y -= 150f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
@@ -367,7 +367,7 @@ public class UI_Tutorial : MonoBehaviour
     private void SetupStep3UI()
     {
       m_Owner.m_AnchorFingerObj.SetActive(false);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0f);
       // The text is completed first so that the IsFlying check in OnClickArrow does not take the
       // advance as a flush.
       m_Owner.m_TutoText.FlushTextComplete();
@@ -384,9 +384,9 @@ public class UI_Tutorial : MonoBehaviour
           {
             break;
           }
-          if (m_Owner.m_Params.Contains("key_trigger"))
+          if (m_Owner.m_Params.Contains(KEY_CLICK_TRIGGER))
           {
-            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params["key_trigger"];
+            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params[KEY_CLICK_TRIGGER];
             m_Owner.gameObject.SetActive(false);
             if (trigger != null)
             {
@@ -404,9 +404,9 @@ public class UI_Tutorial : MonoBehaviour
           {
             break;
           }
-          if (m_Owner.m_Params.Contains("key_trigger"))
+          if (m_Owner.m_Params.Contains(KEY_CLICK_TRIGGER))
           {
-            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params["key_trigger"];
+            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params[KEY_CLICK_TRIGGER];
             m_Owner.gameObject.SetActive(false);
             if (trigger != null)
             {
@@ -424,9 +424,9 @@ public class UI_Tutorial : MonoBehaviour
           {
             break;
           }
-          if (m_Owner.m_Params.Contains("key_trigger"))
+          if (m_Owner.m_Params.Contains(KEY_CLICK_TRIGGER))
           {
-            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params["key_trigger"];
+            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params[KEY_CLICK_TRIGGER];
             m_Owner.gameObject.SetActive(false);
             if (trigger != null)
             {
@@ -492,9 +492,9 @@ public class UI_Tutorial : MonoBehaviour
     protected override void SetupLightUI(Vector3 basePos, Vector3 baseFingerPos)
     {
       m_Owner.m_Arrow.SetActive(false);
-      m_Owner.m_MaskMat.SetVector("_Position", basePos);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0.2f);
-      m_Owner.m_MaskMat.SetFloat("_Scale", m_Owner.BASE_SCALE);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, basePos);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0.2f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SCALE, m_Owner.BASE_SCALE);
       baseFingerPos.y -= 150f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
@@ -505,7 +505,7 @@ public class UI_Tutorial : MonoBehaviour
       // Highlights the goal icon at its current on-screen position.
       Vector3 viewportPos = Singleton<CanvasManager>.I.CanvasCamera.WorldToViewportPoint(Singleton<GameApplication>.I.Menu.m_GoalIcon.transform.position);
       Vector3 baseFingerPos = m_Owner.m_AnchorFingerObj.transform.parent.InverseTransformPoint(Singleton<CanvasManager>.I.CanvasCamera.ViewportToWorldPoint(viewportPos));
-      m_Owner.m_MaskMat.SetVector("_Position", viewportPos);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, viewportPos);
       baseFingerPos.y -= 150f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
@@ -515,7 +515,7 @@ public class UI_Tutorial : MonoBehaviour
     private void SetupStep2UI()
     {
       m_Owner.m_AnchorFingerObj.SetActive(false);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0f);
       m_Owner.m_TutoText.FlushTextComplete();
     }
     public override void OnClickMask()
@@ -527,9 +527,9 @@ public class UI_Tutorial : MonoBehaviour
           {
             break;
           }
-          if (m_Owner.m_Params.Contains("key_trigger"))
+          if (m_Owner.m_Params.Contains(KEY_CLICK_TRIGGER))
           {
-            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params["key_trigger"];
+            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params[KEY_CLICK_TRIGGER];
             m_Owner.gameObject.SetActive(false);
             if (trigger != null)
             {
@@ -547,9 +547,9 @@ public class UI_Tutorial : MonoBehaviour
           {
             break;
           }
-          if (m_Owner.m_Params.Contains("key_trigger"))
+          if (m_Owner.m_Params.Contains(KEY_CLICK_TRIGGER))
           {
-            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params["key_trigger"];
+            Action<int, Action> trigger = (Action<int, Action>)m_Owner.m_Params[KEY_CLICK_TRIGGER];
             m_Owner.gameObject.SetActive(false);
             if (trigger != null)
             {
@@ -592,9 +592,9 @@ public class UI_Tutorial : MonoBehaviour
     protected override void SetupLightUI(Vector3 basePos, Vector3 baseFingerPos)
     {
       m_Owner.m_Arrow.SetActive(false);
-      m_Owner.m_MaskMat.SetVector("_Position", basePos);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0.2f);
-      m_Owner.m_MaskMat.SetFloat("_Scale", m_Owner.BASE_SCALE);
+      m_Owner.m_MaskMat.SetVector(PROP_LIGHT_CIRCLE_POS, basePos);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0.2f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SCALE, m_Owner.BASE_SCALE);
       baseFingerPos.y -= 150f;
       m_Owner.m_AnchorFingerObj.transform.localPosition = baseFingerPos;
       m_Owner.m_AnchorFingerObj.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
@@ -616,7 +616,7 @@ public class UI_Tutorial : MonoBehaviour
     private void SetupStep1UI()
     {
       m_Owner.m_AnchorFingerObj.SetActive(false);
-      m_Owner.m_MaskMat.SetFloat("_Radius", 0f);
+      m_Owner.m_MaskMat.SetFloat(PROP_LIGHT_CIRCLE_SIZE, 0f);
       m_Owner.m_TutoText.FlushTextComplete();
       m_Owner.m_AnchorTutoTextObj.transform.localPosition = m_Owner.ANCHOR_TEXT_UP;
     }
@@ -628,9 +628,9 @@ public class UI_Tutorial : MonoBehaviour
       }
       else if (m_Owner.IsClickLightCircle())
       {
-        if (m_Owner.m_Params.Contains("key_trigger"))
+        if (m_Owner.m_Params.Contains(KEY_CLICK_TRIGGER))
         {
-          Action<int, Action> action = (Action<int, Action>)m_Owner.m_Params["key_trigger"];
+          Action<int, Action> action = (Action<int, Action>)m_Owner.m_Params[KEY_CLICK_TRIGGER];
           m_Owner.gameObject.SetActive(false);
           if (action != null)
           {
@@ -669,7 +669,7 @@ public class UI_Tutorial : MonoBehaviour
       // when the action calls back.
       if (innerStep == 1 && !m_HasPayed)
       {
-        Action<int, Action> action = (Action<int, Action>)m_Owner.m_Params["key_trigger"];
+        Action<int, Action> action = (Action<int, Action>)m_Owner.m_Params[KEY_CLICK_TRIGGER];
         m_Owner.gameObject.SetActive(false);
         if (action != null)
         {
@@ -688,10 +688,6 @@ public class UI_Tutorial : MonoBehaviour
     }
   }
 
-  /// <summary>
-  /// Elsewhere these keys appear as string literals, so the literals must stay equal to these
-  /// constants.
-  /// </summary>
   private const string PROP_LIGHT_CIRCLE_SIZE = "_Radius";
   private const string PROP_LIGHT_CIRCLE_POS = "_Position";
   private const string PROP_LIGHT_CIRCLE_SCALE = "_Scale";
@@ -776,9 +772,9 @@ public class UI_Tutorial : MonoBehaviour
     Tutorial.CurrentStep = m_TutoImpl.NextStep();
     base.gameObject.SetActive(false);
     UI_InGame.Instance.ContinueGame();
-    if (m_Params.ContainsKey("key_callback"))
+    if (m_Params.ContainsKey(KEY_FINISH_CALLBACK))
     {
-      Action action = (Action)m_Params["key_callback"];
+      Action action = (Action)m_Params[KEY_FINISH_CALLBACK];
       if (action != null)
       {
         action();
@@ -788,9 +784,9 @@ public class UI_Tutorial : MonoBehaviour
 
   private bool IsClickLightCircle()
   {
-    float radius = m_MaskMat.GetFloat("_Radius");
-    float scale = m_MaskMat.GetFloat("_Scale");
-    Vector3 circlePos = m_MaskMat.GetVector("_Position");
+    float radius = m_MaskMat.GetFloat(PROP_LIGHT_CIRCLE_SIZE);
+    float scale = m_MaskMat.GetFloat(PROP_LIGHT_CIRCLE_SCALE);
+    Vector3 circlePos = m_MaskMat.GetVector(PROP_LIGHT_CIRCLE_POS);
     // Radius 0 marks a stage with no highlight, so no tap counts as hitting it.
     if (radius <= 0f)
     {
