@@ -40,12 +40,12 @@ public class UI_CatTwItem : MonoBehaviour
     int atCharPosi = 0;
     if (content.StartsWith("＠"))
     {
-      int position = content.IndexOf(" ");
+      int spaceIndex = content.IndexOf(" ");
       // With no space, the mention runs to the end and the grey span is empty.
-      position = position < 0 ? content.Length : position;
-      int position2 = content.IndexOf("　");
-      position2 = position2 < 0 ? content.Length : position2;
-      atCharPosi = Mathf.Min(position, position2);
+      spaceIndex = spaceIndex < 0 ? content.Length : spaceIndex;
+      int wideSpaceIndex = content.IndexOf("　");
+      wideSpaceIndex = wideSpaceIndex < 0 ? content.Length : wideSpaceIndex;
+      atCharPosi = Mathf.Min(spaceIndex, wideSpaceIndex);
       isAtShow = true;
     }
     content = content.Insert(atCharPosi, "<color=#333333FF>");
@@ -74,10 +74,10 @@ public class UI_CatTwItem : MonoBehaviour
         m_CharaImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Chef", "chef_00");
         break;
       case "customer":
-        m_CharaImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Customer", string.Format("customer_{0:D4}", m_Data.chara_id));
+        m_CharaImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite(Asset.Customer.ATLAS_NAME, string.Format("customer_{0:D4}", m_Data.chara_id));
         break;
       case "worker":
-        m_CharaImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Laborer", string.Format("laborer_{0:D2}_1", m_Data.chara_id));
+        m_CharaImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite(Asset.Laborer.ATLAS_NAME, string.Format("laborer_{0:D2}_1", m_Data.chara_id));
         // Worker sprites use native size, then are shrunk: id 2 to 0.26, others to 0.30.
         m_CharaImage.SetNativeSize();
         if(m_Data.chara_id == 2)
@@ -86,7 +86,7 @@ public class UI_CatTwItem : MonoBehaviour
           m_CharaImage.transform.localScale = new Vector3(0.30f, 0.30f, 1f);
         break;
       case "vip":
-        m_CharaImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Vip", string.Format("vip_{0:D2}", m_Data.chara_id));
+        m_CharaImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite(Asset.Vip.ATLAS_NAME, string.Format("vip_{0:D2}", m_Data.chara_id));
         break;
       case "other":
         m_CharaImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Other", string.Format("other_{0:D2}", m_Data.chara_id));

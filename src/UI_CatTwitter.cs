@@ -31,14 +31,14 @@ public class UI_CatTwitter : MonoBehaviour
   {
     // Badge and refresh button show only when unread posts exist. Game data is saved on every
     // Open.
-    bool isNum = Singleton<GameApplication>.I.Player.pushedCatTwitter.Count > 0;
-    if (isNum)
+    bool hasPushed = Singleton<GameApplication>.I.Player.pushedCatTwitter.Count > 0;
+    if (hasPushed)
     {
-      int num = NeedUpdateNum();
-      if (num != 0)
+      int unreadNum = NeedUpdateNum();
+      if (unreadNum != 0)
       {
         m_Badge.SetActive(true);
-        m_BadgeNum.text = num.ToString();
+        m_BadgeNum.text = unreadNum.ToString();
         m_RefreshIcon.gameObject.SetActive(true);
         m_hasnew.gameObject.SetActive(true);
         m_update.gameObject.SetActive(true);
@@ -99,7 +99,7 @@ public class UI_CatTwitter : MonoBehaviour
       if (item == null)
       {
         item = Singleton<GameApplication>.I.InitiateWithParent<UI_CatTwItem>
-          ("Prefabs/UI/Menu/UI_CatTwItem", m_CatTwItemParent);
+          (GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_CatTwItem", m_CatTwItemParent);
         m_CatTwItems.Add(item);
       }
       item.gameObject.SetActive(true);
@@ -125,7 +125,7 @@ public class UI_CatTwitter : MonoBehaviour
       return;
     List<PlayerModel.CatTwitter> items = Singleton<GameApplication>.I.Player.pushedCatTwitter.FindAll(ct => ct.IsRead);
     // This is a ceiling: 100 posts give 2 pages, 101 give 3, and 0 give 0, which returns.
-    int maxPages = items.Count % MAX_ITEM_SHOWN == 0 ? items.Count/MAX_ITEM_SHOWN : Mathf.FloorToInt(items.Count/50f) + 1;
+    int maxPages = items.Count % MAX_ITEM_SHOWN == 0 ? items.Count/MAX_ITEM_SHOWN : Mathf.FloorToInt(items.Count/(float)MAX_ITEM_SHOWN) + 1;
     if(m_CurPage >= maxPages - 1)
       return;
     ++m_CurPage;

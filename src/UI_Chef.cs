@@ -116,15 +116,15 @@ public class UI_Chef : MonoBehaviour
 
             m_AnchorDish.gameObject.SetActive(true);
             m_CookingSlider.gameObject.SetActive(true);
-            var obj = Singleton<GameApplication>.I.InitiateWithParent<UI_Dish>("Prefabs/UI/UI_Dish", m_AnchorDish);
-            obj.SeatIndex = -1;
-            obj.Open(food);
-            obj.transform.SetAsLastSibling();
-            m_CookingDish = obj;
+            var dish = Singleton<GameApplication>.I.InitiateWithParent<UI_Dish>(GameApplication.Path.PATH_PREFAB_UI + "UI_Dish", m_AnchorDish);
+            dish.SeatIndex = -1;
+            dish.Open(food);
+            dish.transform.SetAsLastSibling();
+            m_CookingDish = dish;
 
             m_OnCookingComplete = onComplete;
 
-            UI_InGame.Instance.Recorder.RecordCookingDish(obj, cookingValue);
+            UI_InGame.Instance.Recorder.RecordCookingDish(dish, cookingValue);
 
             foreach (var laborer in m_Labores)
             {

@@ -95,8 +95,7 @@ public class UI_ChefAnimController : MonoBehaviour
         {
             base.Enter();
             
-            string animName = "anim_chef_sleep";
-            owner.PlayAnim(animName);
+            owner.PlayAnim("anim_chef_sleep");
             
         }
     }
@@ -106,8 +105,7 @@ public class UI_ChefAnimController : MonoBehaviour
         public override void Enter()
         {
             base.Enter();
-            string animName = "anim_chef_sleep";
-            owner.PlayAnim(animName);
+            owner.PlayAnim("anim_chef_sleep");
         }
     }
 
@@ -153,8 +151,7 @@ public class UI_ChefAnimController : MonoBehaviour
         public override void Enter()
         {
             base.Enter();
-            string animName = "anim_chef_awake";
-            owner.PlayAnim(animName);
+            owner.PlayAnim("anim_chef_awake");
         }
     }
 
@@ -164,8 +161,7 @@ public class UI_ChefAnimController : MonoBehaviour
         {
             base.Enter();
 
-            string animName = GetCookingAnim();
-            owner.PlayAnim(animName);
+            owner.PlayAnim(GetCookingAnim());
         }
     }
 
@@ -187,8 +183,7 @@ public class UI_ChefAnimController : MonoBehaviour
         // Any dress overrides the level choice; dress 3 gives "anim_chef_normal_dress_03".
         if (Singleton<GameApplication>.I.Player.chefDressId > 0)
         {
-            var result = string.Format("anim_chef_normal_dress_{0:D2}", Singleton<GameApplication>.I.Player.chefDressId);
-            return result;
+            return string.Format("anim_chef_normal_dress_{0:D2}", Singleton<GameApplication>.I.Player.chefDressId);
         }
         else if (Singleton<GameApplication>.I.Player.chefLevel <= 4)
         {

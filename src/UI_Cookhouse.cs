@@ -15,6 +15,6 @@ public class UI_Cookhouse : MonoBehaviour
 
     public void Awake()
     {
-        m_Chef = Singleton<GameApplication>.I.InitiateWithParent<UI_Chef>("Prefabs/UI/UI_Chef", m_ChefAchor);
+        m_Chef = Singleton<GameApplication>.I.InitiateWithParent<UI_Chef>(GameApplication.Path.PATH_PREFAB_UI + "UI_Chef", m_ChefAchor);
     }
 }

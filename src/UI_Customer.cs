@@ -54,7 +54,7 @@ public class UI_Customer : MonoBehaviour
                 // The image stays hidden until the async sprite arrives, so the previous
                 // customer's sprite is never shown at the new size.
                 this.m_CustomerImg.gameObject.SetActive(false);
-				ResourceManager.I.LoadAtlasSpriteAsync("Customer", Customer.GetSpriteName(ID), (sprite)=>{
+				ResourceManager.I.LoadAtlasSpriteAsync(Customer.ATLAS_NAME, Customer.GetSpriteName(ID), (sprite)=>{
                     this.m_CustomerImg.sprite = sprite;
 					this.m_CustomerImg.SetNativeSize();
                     this.m_CustomerImg.gameObject.SetActive(true);
@@ -65,7 +65,7 @@ public class UI_Customer : MonoBehaviour
                 this.m_ExClickColliderForVip.SetActive(false);
             } else if (CustmType == CustomerType.Vip) {
                 this.m_CustomerImg.gameObject.SetActive(false);
-				ResourceManager.I.LoadAtlasSpriteAsync("Vip", Vip.GetSpriteName(ID),(sprite)=>{
+				ResourceManager.I.LoadAtlasSpriteAsync(Vip.ATLAS_NAME, Vip.GetSpriteName(ID),(sprite)=>{
 					m_CustomerImg.sprite = sprite;
 					m_CustomerImg.SetNativeSize();
                     this.m_CustomerImg.gameObject.SetActive(true);
@@ -85,7 +85,7 @@ public class UI_Customer : MonoBehaviour
                 // The sprite loads only if Open did not already fetch it, so switching from Vip to
                 // VipOnServe does not load it twice.
                 if (!m_HasLoadImage) {
-                    ResourceManager.I.LoadAtlasSpriteAsync("Vip", Vip.GetSpriteName(ID), (sprite) => {
+                    ResourceManager.I.LoadAtlasSpriteAsync(Vip.ATLAS_NAME, Vip.GetSpriteName(ID), (sprite) => {
                         this.m_CustomerImg.sprite = sprite;
                         this.m_CustomerImg.SetNativeSize();
                         this.m_CustomerImg.gameObject.SetActive(true);

@@ -20,7 +20,7 @@ public class UI_CustomerQueue : MonoBehaviour
     /// 4th customer lands on the centre again.
     /// </summary>
     private int[] m_PosXOffsetSign = new[]{0, -1, 1};
-    private int m_SignFlag;
+    private int m_SignIndex;
     
     private RectTransform m_PayArea;
     
@@ -62,8 +62,8 @@ public class UI_CustomerQueue : MonoBehaviour
         var rt = ctm.GetComponent<RectTransform>();
         // Newer customers are drawn behind the ones already waiting.
         rt.SetAsFirstSibling();
-        var targetPos = new Vector3(m_PosXOffsetSign[m_SignFlag] * m_XOffset, 0, 0);
-        m_SignFlag = (m_SignFlag+1) % m_PosXOffsetSign.Length;
+        var targetPos = new Vector3(m_PosXOffsetSign[m_SignIndex] * m_XOffset, 0, 0);
+        m_SignIndex = (m_SignIndex+1) % m_PosXOffsetSign.Length;
         rt.localPosition = targetPos;
 
         UI_InGame.Instance.NotifyCustomerNumChanged();
@@ -226,7 +226,7 @@ public class UI_CustomerQueue : MonoBehaviour
         
         for (int i = 0; i < coinDatas.Count; i++)
         {
-            var coin = Singleton<GameApplication>.I.InitiateWithParent<UI_Coin>("Prefabs/UI/UI_Coin", m_PayArea);
+            var coin = Singleton<GameApplication>.I.InitiateWithParent<UI_Coin>(GameApplication.Path.PATH_PREFAB_UI + "UI_Coin", m_PayArea);
             coin.Open(coinDatas[i], m_Index);
 
             var randomX = UnityEngine.Random.Range(-1f * m_PayArea.rect.width / 2, m_PayArea.rect.width / 2);
@@ -274,11 +274,11 @@ public class UI_CustomerQueue : MonoBehaviour
         }
 
         // Digits 5 to 9 use one five-coin plus ones, e.g. 7 becomes 5+1+1.
-        if (mantissa >= 5)
+        if (mantissa >= MANTISSA_FIVE)
         {
             var coin = new UI_Coin.CoinData(MANTISSA_FIVE, exponent);
             result.Add(coin);
-            mantissa -= 5;
+            mantissa -= MANTISSA_FIVE;
         }
 
         if (mantissa >= 1)
@@ -299,12 +299,12 @@ public class UI_CustomerQueue : MonoBehaviour
     /// </summary>
     private void RepositionCustomers()
     {
-        m_SignFlag = 0;
+        m_SignIndex = 0;
         for (int i = 0; i < m_Customers.Count; i++)
         {
             var customer = m_Customers[i];
-            var targetPos = new Vector3(m_PosXOffsetSign[m_SignFlag] * m_XOffset, 0, 0);
-            m_SignFlag = (m_SignFlag+1) % m_PosXOffsetSign.Length;
+            var targetPos = new Vector3(m_PosXOffsetSign[m_SignIndex] * m_XOffset, 0, 0);
+            m_SignIndex = (m_SignIndex+1) % m_PosXOffsetSign.Length;
             customer.transform.localPosition = targetPos;
         }   
     }
@@ -335,7 +335,7 @@ public class UI_CustomerQueue : MonoBehaviour
                 return;
             
             m_AnchorDish.gameObject.SetActive(true);
-            m_CalledDish = Singleton<GameApplication>.I.InitiateWithParent<UI_Dish>("Prefabs/UI/UI_Dish", m_AnchorDish);
+            m_CalledDish = Singleton<GameApplication>.I.InitiateWithParent<UI_Dish>(GameApplication.Path.PATH_PREFAB_UI + "UI_Dish", m_AnchorDish);
             m_CalledDish.transform.localScale = Vector3.one * 0.8f;
             m_CalledDish.Open(foodData);
         }

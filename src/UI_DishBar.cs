@@ -81,7 +81,7 @@ public class UI_DishBar : MonoBehaviour
 
     public int CurrDishCount
     {
-        get { return m_DishSeats.FindAll(i=>!i.IsEmpty()).Count; }
+        get { return m_DishSeats.FindAll(seat=>!seat.IsEmpty()).Count; }
     }
 
     public List<DishSeat> DishSeats

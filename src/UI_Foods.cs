@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 
 public class UI_Foods : MonoBehaviour {
-    private const string ITEMPATH = "Prefabs/UI/Menu/UI_FoodsItem";
+    private const string ITEMPATH = GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_FoodsItem";
 
     [SerializeField]
     private Text m_MLv;
@@ -60,9 +60,9 @@ public class UI_Foods : MonoBehaviour {
             }
             // FindIndex returns a list position, not a dish id; position 5 is the sixth entry, so
             // the page is CeilToInt(6/4f) = 2.
-            int latestFoodId = FoodDataList.FindIndex(v => v.id == Singleton<GameApplication>.I.Player.GetCurrMainDishId());
-            if (latestFoodId >= 0) {
-                CurrentPage = Mathf.CeilToInt((latestFoodId + 1) / 4f);
+            int latestFoodIndex = FoodDataList.FindIndex(v => v.id == Singleton<GameApplication>.I.Player.GetCurrMainDishId());
+            if (latestFoodIndex >= 0) {
+                CurrentPage = Mathf.CeilToInt((latestFoodIndex + 1) / 4f);
             }
         }
 
@@ -111,7 +111,7 @@ public class UI_Foods : MonoBehaviour {
             m_CacheFoodsItemS[counter].gameObject.SetActive(hasFood);
             if (hasFood) {
                 FoodDataConfig.Data d = FoodDataList[i];
-                m_CacheFoodsItemS[counter].SetGoodsItem(d.id,d.name,d.value.ToString(), OnClickFoodItem);
+                m_CacheFoodsItemS[counter].SetFoodsItem(d.id,d.name,d.value.ToString(), OnClickFoodItem);
             }
             counter++;
         }

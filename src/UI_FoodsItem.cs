@@ -23,7 +23,7 @@ public class UI_FoodsItem : MonoBehaviour {
 
     public int Id { get { return m_id; } }
 
-    public void SetGoodsItem(int id , string name , string money , Action<UI_FoodsItem> onClick = null) {
+    public void SetFoodsItem(int id , string name , string money , Action<UI_FoodsItem> onClick = null) {
         m_id = id;
         // A dish counts as unlocked when its id is not above the current main dish id, so this
         // relies on dish ids rising in unlock order.

@@ -5,7 +5,7 @@ using static Refer;
 using System.Collections.Generic;
 
 public class UI_Goal : MonoBehaviour {
-    public const string ITEMPATH = "Prefabs/UI/Menu/UI_GoalItem";
+    public const string ITEMPATH = GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_GoalItem";
 
     [SerializeField]
     private Text m_AchieveProgress;
@@ -57,21 +57,21 @@ public class UI_Goal : MonoBehaviour {
             int index = 0;
 
             switch (v.type) {
-                case "MAIN":
+                case GoalType.MSTYPE:
                     item = Singleton<GameApplication>.I.InitiateWithParent<UI_Goal_Item>(ITEMPATH, m_MainAchievementParent);
                     m_TotalMTypeGoal++;
                     index = m_TotalMTypeGoal;
 
                     m_MainAchievementIds.Add(v.id);
                     break;
-                case "SUB":
+                case GoalType.SBTYPE:
                     item = Singleton<GameApplication>.I.InitiateWithParent<UI_Goal_Item>(ITEMPATH, m_SubAchievementParent);
                     m_TotalSTypeGoal++;
                     index = m_TotalSTypeGoal;
 
                     m_SubAchievementIds.Add(v.id);
                     break;
-                case "NONE":
+                case GoalType.NONETYPE:
                 default:
                     break;
             }
@@ -99,10 +99,10 @@ public class UI_Goal : MonoBehaviour {
         // Counts reached goals per type; an id with no config entry would fail on its type check.
         Singleton<GameApplication>.I.Player.achievements.ForEach((ache) => {
             AchievementDataConfig.Data achievementData = ConfigManager.I.AchievementDataConfig.GetData(ache);
-            if (achievementData.type.Equals("MAIN")) {
+            if (achievementData.type.Equals(GoalType.MSTYPE)) {
                 m_AchieveMGoalNum++;
             }
-            else if (achievementData.type.Equals("SUB")) {
+            else if (achievementData.type.Equals(GoalType.SBTYPE)) {
                 m_AchieveSGoalNum++;
             }
         });
@@ -136,7 +136,7 @@ public class UI_Goal : MonoBehaviour {
         int currentAchievementId = Singleton<GameApplication>.I.Player.achievements[(Singleton<GameApplication>.I.Player.achievements.Count - 1)];
         m_LatestAchieveme = ConfigManager.I.AchievementDataConfig.GetData(currentAchievementId);
         m_AnchorTuto.SetActive(true);
-        if (m_LatestAchieveme.type.Equals("MAIN")) {
+        if (m_LatestAchieveme.type.Equals(GoalType.MSTYPE)) {
             m_MainScrollRect.GetComponent<RectTransform>().sizeDelta = new Vector2(510, 210);
             m_TabSelector.SelectItem(0);
         }
@@ -156,7 +156,7 @@ public class UI_Goal : MonoBehaviour {
 
             int lastestAchievementId = Singleton<GameApplication>.I.Player.achievements[Singleton<GameApplication>.I.Player.achievements.Count - 1];
             int index = 0;
-            if (m_LatestAchieveme.type.Equals("MAIN")) {
+            if (m_LatestAchieveme.type.Equals(GoalType.MSTYPE)) {
                 // Scroll range leaves the last two items out of the stepping; for 10 goals, index
                 // 4 gives value Lerp(1,0,4/8) = 0.5, where 1 is the top. With fewer than three
                 // goals moveLength is 0 or less and the ratio is not a normal fraction.
@@ -193,7 +193,7 @@ public class UI_Goal : MonoBehaviour {
     public void OnClickTutoBox() {
         // Opens the story for the newest goal's type, using the player's unlocked story index for
         // main or sub.
-        if (m_LatestAchieveme.type.Equals("MAIN")) {
+        if (m_LatestAchieveme.type.Equals(GoalType.MSTYPE)) {
             UI_InGame.Instance.ViewStory(ConfigManager.I.StroyDataConfig.GetStoryByIndex(Singleton<GameApplication>.I.Player.unLockMainStoryIndex, StoryType.MAIN_STORY));
         }
         else {

@@ -32,7 +32,7 @@ public class UI_Goal_Item : MonoBehaviour {
             m_Desc.text = m_Data.desc;
             m_Finish.gameObject.SetActive(Singleton<GameApplication>.I.Player.achievements.Contains(m_Data.id));
 
-            if ("MAIN".Equals(m_Data.type)) {
+            if (Refer.GoalType.MSTYPE.Equals(m_Data.type)) {
                 // Main goals past id 7 are greyed out until goal 7 is reached.
                 if (m_Data.id > 7 && !Singleton<GameApplication>.I.Player.achievements.Contains(7)) {
                     m_Num.color = m_DisableColor;

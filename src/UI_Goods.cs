@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 public class UI_Goods : MonoBehaviour {
-    public const string ITEMPATH = "Prefabs/UI/Menu/UI_GoodsItem";
+    public const string ITEMPATH = GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_GoodsItem";
     [SerializeField]
     private Text m_Progress;
     [SerializeField]
@@ -26,10 +26,9 @@ public class UI_Goods : MonoBehaviour {
     }
 
     public void Open() {
-        List<GiftDataConfig.Data> tempData = ConfigManager.I.GiftDataConfig.list;
         // Placeholders are shown first and then overwritten with the counted values below.
         m_Progress.text = "00%";
-        m_FinishNum.text = "(0/" + tempData.Count + ")";
+        m_FinishNum.text = "(0/" + ConfigManager.I.GiftDataConfig.list.Count + ")";
 
         int counter = 0;
         foreach (UI_GoodsItem v in m_ItemList) {

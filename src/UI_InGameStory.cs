@@ -85,7 +85,7 @@ public class UI_InGameStory : MonoBehaviour
             imageSpriteName = string.Format(storyPath, folderPath, m_Data.id, m_CurrIndex);
         }
 
-        return "Textures/" + imageSpriteName;
+        return GameApplication.Path.PATH_TEX_ROOT + imageSpriteName;
     }
 
     string GetStoryText()
@@ -142,7 +142,7 @@ public class UI_InGameStory : MonoBehaviour
             return;
         }
         var mangaDialog = Singleton<GameApplication>.I.InitiateWithParent<UI_MangaShareDialog>(
-                              "Prefabs/UI/UI_MangaShareDialog", m_AnchorSharePop.transform);
+                              GameApplication.Path.PATH_PREFAB_UI + "UI_MangaShareDialog", m_AnchorSharePop.transform);
         mangaDialog.Open(m_Data, delegate
         {
             // The dialog is destroyed before Finish, so the finish callback runs with it gone.

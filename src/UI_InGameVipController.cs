@@ -175,11 +175,11 @@ public class UI_InGameVipController : MonoBehaviour
         if(IsExistVip)
             return;
         var info = UI_InGame.Instance.Recorder.RecordInfo.vipInfo;
-        switch (info.vipState)
+        switch ((Status)info.vipState)
         {
-            case 0:
+            case Status.None:
                 return;
-            case 1:
+            case Status.Visit:
                 DateTime time;
                 try
                 {
@@ -199,7 +199,7 @@ public class UI_InGameVipController : MonoBehaviour
                 // remaining wait carries over.
                 m_StartTime = time;
                 break;
-            case 2:
+            case Status.Served:
                 m_VipCustomer.Open(vipCustomerId, Refer.CustomerType.VipOnServe);
                 // The recorded order list is used as is; slots already served hold -1 and are
                 // hidden by VipCallDish.Setup.
@@ -228,7 +228,7 @@ public class UI_InGameVipController : MonoBehaviour
                 VipStatus = Status.Visit;
                 ResumeServerVip(m_VipCustomer, time);
                 break;
-            case 3:
+            case Status.Finish:
                 break;
         }
     }
@@ -370,7 +370,7 @@ public class UI_InGameVipController : MonoBehaviour
         var start = Vector3.zero;
         for (int i = 0; i < coinDatas.Count; i++)
         {
-            var ui_coin = GameApplication.I.InitiateWithParent<UI_Coin>("Prefabs/UI/UI_Coin", m_PayArea);
+            var ui_coin = GameApplication.I.InitiateWithParent<UI_Coin>(GameApplication.Path.PATH_PREFAB_UI + "UI_Coin", m_PayArea);
             ui_coin.Open(coinDatas[i], 0);
 
             var xrandom = UnityEngine.Random.Range(-1 * m_PayArea.rect.width / 2, m_PayArea.rect.width / 2);
@@ -444,7 +444,7 @@ public class UI_InGameVipController : MonoBehaviour
             m_AnchorPresent.SetActive(false);
             m_AnchorSatisfy.SetActive(false);
             m_AnchorUnsatisfy.SetActive(false);
-            m_VipImage.sprite = ResourceManager.I.GetAtlasSprite("Vip", string.Format("vip_{0:D2}", id));
+            m_VipImage.sprite = ResourceManager.I.GetAtlasSprite(Asset.Vip.ATLAS_NAME, string.Format("vip_{0:D2}", id));
         }
 
         /// <summary>
@@ -456,8 +456,8 @@ public class UI_InGameVipController : MonoBehaviour
             Show();
             m_AnchorSatisfy.SetActive(false);
             m_AnchorUnsatisfy.SetActive(false);
-            m_DialogTitle.text = string.Format(LocalizationManager.I.Get(LocalizationManager.Message.INGAME_VIP_COMING), m_VipData.name); ;
-            m_ButtonText.text = LocalizationManager.I.Get(LocalizationManager.Message.INGAME_VIP_BUTTON_COMING); ;
+            m_DialogTitle.text = string.Format(LocalizationManager.I.Get(LocalizationManager.Message.INGAME_VIP_COMING), m_VipData.name);
+            m_ButtonText.text = LocalizationManager.I.Get(LocalizationManager.Message.INGAME_VIP_BUTTON_COMING);
             m_OnClose = onClose;
         }
 
@@ -501,7 +501,7 @@ public class UI_InGameVipController : MonoBehaviour
                 var start = Vector3.zero;
                 for (int i = 0; i < bonusCoinDatas.Count; i++)
                 {
-                    var ui_coin = GameApplication.I.InitiateWithParent<UI_Coin>("Prefabs/UI/UI_Coin", m_AnchorBonuesCoins.transform);
+                    var ui_coin = GameApplication.I.InitiateWithParent<UI_Coin>(GameApplication.Path.PATH_PREFAB_UI + "UI_Coin", m_AnchorBonuesCoins.transform);
                     // The coins are kept until the dialog closes, then moved to the UI root and
                     // collected.
                     ui_coin.Open(bonusCoinDatas[i], -1);
@@ -509,7 +509,7 @@ public class UI_InGameVipController : MonoBehaviour
                     var yrandom = UnityEngine.Random.Range(0f, -80f);
                     var tempEnd = new Vector3(start.x + xrandom, start.y + yrandom, 0);
                     ui_coin.transform.localPosition = tempEnd;
-                    ui_coin.transform.localRotation = Quaternion.Euler(0f, 0f,UnityEngine.Random.Range(-90, 90)); ;
+                    ui_coin.transform.localRotation = Quaternion.Euler(0f, 0f,UnityEngine.Random.Range(-90, 90));
                     m_CachedCoins.Add(ui_coin);
                 }
             }
@@ -641,7 +641,7 @@ public class UI_InGameVipController : MonoBehaviour
                 }
 
                 tran.gameObject.SetActive(true);
-                var dish = GameApplication.I.InitiateWithParent<UI_Dish>("Prefabs/UI/UI_Dish", tran);
+                var dish = GameApplication.I.InitiateWithParent<UI_Dish>(GameApplication.Path.PATH_PREFAB_UI + "UI_Dish", tran);
                 dish.transform.localScale = Vector3.one * 0.6f;
                 dish.Open(foodConfig);
                 m_CallDishs.Add(dish);

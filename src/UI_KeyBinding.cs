@@ -13,8 +13,7 @@ public class UI_KeyBinding : MonoBehaviour {
 	    // None turns off the binding. The event fires on key release, once per press.
 	    if(m_KeyCode == KeyCode.None)
 	        return;
-	    bool isKeyUp = Input.GetKeyUp(m_KeyCode);
-	    if (isKeyUp)
+	    if (Input.GetKeyUp(m_KeyCode))
 	        m_OnKey.Invoke();
 	}
 

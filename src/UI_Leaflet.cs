@@ -13,10 +13,10 @@ public class UI_Leaflet : MonoBehaviour
 	/// Save key holding the time of the last rewarded video, as written by DateTime.Now.ToString
 	/// and read back by Utils.ParseTime.
 	/// </summary>
-	const string BUT_AD_TIME = "but_ad_time";
+	const string BUT_AD_TIME = SaveData.CommonKeys.LastBuyAdTime;
 	const string AD_APP_ID = "YOUR_ADFURIKUN_APP_ID";
 
-	public const string POPPATH = "Prefabs/UI/Menu/UI_Leaflet_Pop";
+	public const string POPPATH = GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_Leaflet_Pop";
 
 	[SerializeField]
 	GameObject m_FreeButOff;
@@ -148,8 +148,7 @@ public class UI_Leaflet : MonoBehaviour
 			}
 			else
 			{
-				List<string> productids = new List<string>();
-                productids = SDKSetting.Instance.GooglePlayProductIds;
+				List<string> productids = SDKSetting.Instance.GooglePlayProductIds;
                 m_PurchaseMask.SetActive(true);
 				// Index 4 of the configured product ids is the ticket batch. The mask stays up
 				// until the purchase callback, so the button cannot be pressed twice.

@@ -48,17 +48,17 @@ public class UI_Loading : IScene
     /// </summary>
     public void DelayGoToInGame()
     {
-        // チュートリアル boolien
-        bool boolien = true;
-        int isFreeNum;
+        // チュートリアル
+        bool startTutorial = true;
+        int firstIntoGame;
         // A missing or unparsable "first_into_game" value counts as 0, so a fresh install starts
         // the tutorial plot.
-        if (!int.TryParse(SaveData.LoadString("first_into_game"), out isFreeNum))
+        if (!int.TryParse(SaveData.LoadString(SaveData.CommonKeys.FirstIntoGame), out firstIntoGame))
         {
-            isFreeNum = 0;
+            firstIntoGame = 0;
         }
-        boolien = isFreeNum == 0; // False -> チュートリアル飛ばす True -> チュートリアル始める
-        if (boolien)
+        startTutorial = firstIntoGame == 0; // False -> チュートリアル飛ばす True -> チュートリアル始める
+        if (startTutorial)
         {
             Singleton<SceneManager>.I.ChangeScene(SceneManager.Scene.Plot);
         }

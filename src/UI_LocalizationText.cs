@@ -30,7 +30,7 @@ public class UI_LocalizationText : MonoBehaviour
 		}
 		if(m_Text != null) 
 		{
-			m_Text.text = Singleton<LocalizationManager>.I.Get( m_Key ).ToString();
+			m_Text.text = Singleton<LocalizationManager>.I.Get( m_Key );
 		}
 	}
 
@@ -44,7 +44,7 @@ public class UI_LocalizationText : MonoBehaviour
 			}
 			if(m_Text != null) 
 			{
-				m_Text.text = Singleton<LocalizationManager>.I.Get( m_Key ).ToString();
+				m_Text.text = Singleton<LocalizationManager>.I.Get( m_Key );
 			}
 			// Both flags reset after one pass, so they act as one-shot buttons.
 			m_Refresh = false;

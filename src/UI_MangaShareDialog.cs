@@ -32,10 +32,10 @@ public class UI_MangaShareDialog : MonoBehaviour
 	string getShareText(string newline)
 	{
 		int chapter = getIndex();
-        string tmpTemttext = ConfigManager.I.OtherDataConfig.ComicsShareTemplate;
+        string template = ConfigManager.I.OtherDataConfig.ComicsShareTemplate;
         // Both cases of <br> in the template become the given separator, which the callers pass as
         // a space.
-        tmpTemttext = tmpTemttext.Replace("<br>", newline).Replace("<BR>", newline);
+        template = template.Replace("<br>", newline).Replace("<BR>", newline);
         string storeLink;
         switch (chapter) {
 		case 1:
@@ -56,8 +56,7 @@ public class UI_MangaShareDialog : MonoBehaviour
 			break;
         }
 		// The template takes {0} chapter number, {1} description and {2} store link.
-		string text = string.Format(tmpTemttext, chapter, m_Data.desc, storeLink);
-		return text;
+		return string.Format(template, chapter, m_Data.desc, storeLink);
 	}
 
 	int getIndex()

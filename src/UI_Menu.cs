@@ -46,13 +46,13 @@ public class UI_Menu : UI_Dialog
 
 		public void Refresh()
 		{
-			int val = Singleton<GameApplication>.I.Player.pushedCatTwitter.FindAll(c => c.IsRead == false).Count;
-            if (val > 0)
+			int unreadCount = Singleton<GameApplication>.I.Player.pushedCatTwitter.FindAll(c => c.IsRead == false).Count;
+            if (unreadCount > 0)
             {
-				m_BadgeNum.text = val.ToString();
+				m_BadgeNum.text = unreadCount.ToString();
 
                 // Counts above 99 are shown as "99+" in a smaller font so they fit the badge.
-                if (val > 99)
+                if (unreadCount > 99)
                 {
 					m_BadgeNum.text = "99+";
 					m_BadgeNum.fontSize = 20;
@@ -134,54 +134,54 @@ public class UI_Menu : UI_Dialog
 
 	public void Init()
 	{
-		m_MenuShop = Singleton<GameApplication>.I.InitiateWithParent<UI_Shop>("Prefabs/UI/Menu/UI_MenuShop", m_AnchorShop.transform);
+		m_MenuShop = Singleton<GameApplication>.I.InitiateWithParent<UI_Shop>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_MenuShop", m_AnchorShop.transform);
 		m_MenuShop.gameObject.SetActive(false);
 		m_MenuShop.Setup ();
 		m_SubMenus.Add(m_MenuShop.gameObject);
 
-		m_MenuOwner = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuOwner>("Prefabs/UI/Menu/UI_MenuOwner", m_AnchorOwner.transform);
+		m_MenuOwner = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuOwner>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_MenuOwner", m_AnchorOwner.transform);
 		m_MenuOwner.gameObject.SetActive(false);
 		m_MenuOwner.Setup ();
 		m_SubMenus.Add(m_MenuOwner.gameObject);
 
-		m_MenuStory = Singleton<GameApplication>.I.InitiateWithParent<UI_Story>("Prefabs/UI/Menu/UI_Story", m_AnchorStory.transform);
+		m_MenuStory = Singleton<GameApplication>.I.InitiateWithParent<UI_Story>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_Story", m_AnchorStory.transform);
 		m_MenuStory.Setup ();
 		m_MenuStory.gameObject.SetActive(false);
 		m_SubMenus.Add(m_MenuStory.gameObject);
 
-		m_MenuVip = Singleton<GameApplication>.I.InitiateWithParent<UI_Vip>("Prefabs/UI/Menu/UI_Vip", m_AnchorVip.transform);
+		m_MenuVip = Singleton<GameApplication>.I.InitiateWithParent<UI_Vip>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_Vip", m_AnchorVip.transform);
 		m_MenuVip.Setup ();
 		m_MenuVip.gameObject.SetActive(false);
 		m_SubMenus.Add(m_MenuVip.gameObject);
 
-		m_MenuGoods = Singleton<GameApplication>.I.InitiateWithParent<UI_Goods>("Prefabs/UI/Menu/UI_Goods", m_AnchorGoods.transform);
+		m_MenuGoods = Singleton<GameApplication>.I.InitiateWithParent<UI_Goods>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_Goods", m_AnchorGoods.transform);
 		m_MenuGoods.Setup ();
 		m_MenuGoods.gameObject.SetActive(false);
 		m_SubMenus.Add(m_MenuGoods.gameObject);
 
-		m_MenuFood = Singleton<GameApplication>.I.InitiateWithParent<UI_Foods>("Prefabs/UI/Menu/UI_Foods", m_AnchorFood.transform);
+		m_MenuFood = Singleton<GameApplication>.I.InitiateWithParent<UI_Foods>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_Foods", m_AnchorFood.transform);
 		m_MenuFood.Setup ();
 		m_MenuFood.gameObject.SetActive(false);
 		m_SubMenus.Add(m_MenuFood.gameObject);
 
-		m_MenuGoal = Singleton<GameApplication>.I.InitiateWithParent<UI_Goal>("Prefabs/UI/Menu/UI_Goal", m_AnchorGoal.transform);
+		m_MenuGoal = Singleton<GameApplication>.I.InitiateWithParent<UI_Goal>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_Goal", m_AnchorGoal.transform);
 		m_MenuGoal.Setup ();
 		m_MenuGoal.gameObject.SetActive(false);
 		m_SubMenus.Add(m_MenuGoal.gameObject);
 
-		m_MenuOther = Singleton<GameApplication>.I.InitiateWithParent("Prefabs/UI/Menu/UI_Other", m_AnchorOther.transform);
+		m_MenuOther = Singleton<GameApplication>.I.InitiateWithParent(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_Other", m_AnchorOther.transform);
 		m_MenuOther.SetActive(false);
 		m_SubMenus.Add(m_MenuOther.gameObject);
 		
-		m_MenuCatTwitter = Singleton<GameApplication>.I.InitiateWithParent<UI_CatTwitter>("Prefabs/UI/Menu/UI_CatTw", m_AnchorCatTw.transform);
+		m_MenuCatTwitter = Singleton<GameApplication>.I.InitiateWithParent<UI_CatTwitter>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_CatTw", m_AnchorCatTw.transform);
 		m_MenuCatTwitter.gameObject.SetActive(false);
 		m_SubMenus.Add(m_MenuCatTwitter.gameObject);
 
-        m_MenuLeaflet = Singleton<GameApplication>.I.InitiateWithParent("Prefabs/UI/Menu/UI_Leaflet", m_AnchorLeaflet.transform);
+        m_MenuLeaflet = Singleton<GameApplication>.I.InitiateWithParent(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_Leaflet", m_AnchorLeaflet.transform);
         m_MenuLeaflet.SetActive(false);
         m_SubMenus.Add(m_MenuLeaflet.gameObject);
 
-		m_MenuStore = Singleton<GameApplication>.I.InitiateWithParent("Prefabs/UI/Menu/UI_Store",m_AnchorStore.transform);
+		m_MenuStore = Singleton<GameApplication>.I.InitiateWithParent(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_Store",m_AnchorStore.transform);
 		m_MenuStore.SetActive(false);
 		m_SubMenus.Add(m_MenuStore.gameObject);
 

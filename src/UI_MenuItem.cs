@@ -140,7 +140,7 @@ public class UI_MenuItem : MonoBehaviour {
 				else {
 					m_ItemName.color = new Color(0.61f,0.32f,0.16f,1f);
 					m_ItemImage.gameObject.SetActive(true);
-					m_ItemImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Vip", Asset.Vip.GetSpriteName(vipData.id), false);
+					m_ItemImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite(Asset.Vip.ATLAS_NAME, Asset.Vip.GetSpriteName(vipData.id), false);
 					m_ItemImage.SetNativeSize();
 					m_ItemImage.transform.localScale = new Vector3(0.4f, 0.4f, 1f);
 				}
@@ -179,7 +179,7 @@ public class UI_MenuItem : MonoBehaviour {
 			case Type.Dress: {
 				AvatarDataConfig.Data dressData = m_Data as AvatarDataConfig.Data;
 				m_ItemName.text  = dressData.name;
-				m_ItemImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Avatar", Asset.Dress.GetSpriteName(dressData.id), true);
+				m_ItemImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite(Asset.Dress.ATLAS_NAME, Asset.Dress.GetSpriteName(dressData.id), true);
 				m_ItemImage.SetNativeSize();
 				m_ItemImage.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
 				// Dress tiles show a price only while locked.
@@ -195,7 +195,7 @@ public class UI_MenuItem : MonoBehaviour {
 			
 			case Type.Laborer: {
 				WorkerDataConfig.Data laborerData = m_Data as WorkerDataConfig.Data;
-				m_ItemImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Laborer", Asset.Laborer.GetSpriteName(laborerData.chara_id), true);
+				m_ItemImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite(Asset.Laborer.ATLAS_NAME, Asset.Laborer.GetSpriteName(laborerData.chara_id), true);
 				m_ItemImage.SetNativeSize();
 
 				// Helper with chara_id 2 is drawn at 0.4 scale, the others at 0.5.
@@ -230,7 +230,7 @@ public class UI_MenuItem : MonoBehaviour {
 
 				// Hidden helpers override all earlier settings: placeholder name, no image or
 				// price, and clicks disabled.
-				if(laborerData.hide.Equals("YES"))
+				if(laborerData.hide.Equals(Refer.YesNo.YES))
 				{
 					m_ItemName.text  = "COMING SOON";
 					m_ItemName.fontSize = 25;

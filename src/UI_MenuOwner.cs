@@ -43,22 +43,22 @@ public class UI_MenuOwner : MonoBehaviour {
 	/// once; calling it again adds duplicate tiles.
 	/// </summary>
 	public void Setup () {
-		List<string> atlass = new List<string>();
+		List<string> spritePaths = new List<string>();
 		for (int i = 0; i < ConfigManager.I.AvatarDataConfig.list.Count; ++i) {
-			UI_MenuItem item = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuItem>("Prefabs/UI/Menu/UI_MenuItem", m_ChefDressRoot);
+			UI_MenuItem item = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuItem>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_MenuItem", m_ChefDressRoot);
 			item.OnClick = OnClickDress;
 			m_DressList.Add(item);
-			atlass.Add(Asset.GetSpriteFullPath("Avatar",Asset.Dress.GetSpriteName(ConfigManager.I.AvatarDataConfig.list[i].id)));
+			spritePaths.Add(Asset.GetSpriteFullPath(Asset.Dress.ATLAS_NAME,Asset.Dress.GetSpriteName(ConfigManager.I.AvatarDataConfig.list[i].id)));
 		}
 
 		for (int i = 0; i < ConfigManager.I.WorkerDataConfig.list.Count; ++i) {
-			UI_MenuItem item = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuItem>("Prefabs/UI/Menu/UI_MenuItem", m_LaborerListRoot);
+			UI_MenuItem item = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuItem>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_MenuItem", m_LaborerListRoot);
 			item.OnClick = OnClickLaborer;
 			m_LaborerList.Add(item);
-			atlass.Add(Asset.GetSpriteFullPath("Laborer",Asset.Laborer.GetSpriteName(ConfigManager.I.WorkerDataConfig.list[i].chara_id)));
+			spritePaths.Add(Asset.GetSpriteFullPath(Asset.Laborer.ATLAS_NAME,Asset.Laborer.GetSpriteName(ConfigManager.I.WorkerDataConfig.list[i].chara_id)));
 		}
 
-		Singleton<ResourceManager>.I.PreLoadPaths(atlass);
+		Singleton<ResourceManager>.I.PreLoadPaths(spritePaths);
 	}
 
 	public void Open () {
@@ -98,7 +98,7 @@ public class UI_MenuOwner : MonoBehaviour {
 				m_dressedObj.SetActive(true);
 				// Builds the sprite name directly as avater_NN with a two-digit id. This must
 				// match the names Asset.Dress produces for the same id.
-				m_dressedSprite.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Avatar",string.Format("avater_{0:D2}", m_CurrDress.id), false);
+				m_dressedSprite.sprite = Singleton<ResourceManager>.I.GetAtlasSprite(Asset.Dress.ATLAS_NAME,string.Format("avater_{0:D2}", m_CurrDress.id), false);
 				m_dressedSprite.SetNativeSize();
 			}
 			item.Open(UI_MenuItem.Type.Dress, data, owned, inuse);
@@ -192,7 +192,7 @@ public class UI_MenuOwner : MonoBehaviour {
 			// The detail pop-up is created on first use and reused afterwards; closing it reopens
 			// this whole menu.
 			if (m_Pop == null) {
-				m_Pop = Singleton<GameApplication>.I.InitiateWithParent<UI_Owner_Pop>("Prefabs/UI/Menu/UI_MenuOwner_Pop", m_AnchorPop.transform);
+				m_Pop = Singleton<GameApplication>.I.InitiateWithParent<UI_Owner_Pop>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_MenuOwner_Pop", m_AnchorPop.transform);
 			}
 			m_Pop.Open(laborerData, () => {
 				Open();

@@ -29,8 +29,7 @@ public class UI_MenuShop_Pop : UI_Dialog {
 		m_DishStock.text = Singleton<LocalizationManager>.I.Get(LocalizationManager.Message.MENU_SHOP_DISH_MAX_NUM, shopData.default_stock);
 		m_ShopDesc.text = shopData.desc;
 
-		string spname = shopData.filename;
-		m_ShopImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Shop", spname, false);
+		m_ShopImage.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Shop", shopData.filename, false);
 		m_ShopImage.SetNativeSize();
 
 		string localShareText = ConfigManager.I.OtherDataConfig.PicShareTemplate;

@@ -17,8 +17,7 @@ public class UI_Owner_Pop : UI_Dialog {
 		m_LaborerDesc.text  = data.desc;
 		m_SpeedAdd.text     = string.Format(Singleton<LocalizationManager>.I.Get(LocalizationManager.Message.LABORER_SPEED_ADD), data.speed);
 		// The sprite name is built here with the _1 suffix and not taken from Asset.Laborer.
-		string spname = string.Format("laborer_{0:D2}_1", data.chara_id);
-		m_Image.sprite = Singleton<ResourceManager>.I.GetAtlasSprite("Laborer", spname, false);
+		m_Image.sprite = Singleton<ResourceManager>.I.GetAtlasSprite(Asset.Laborer.ATLAS_NAME, string.Format("laborer_{0:D2}_1", data.chara_id), false);
 		m_Image.SetNativeSize();
 		// The callback is replaced on each Open, so only the latest caller is notified on Close.
 		m_OnClose = onClose;

@@ -38,7 +38,7 @@ public class UI_PRPop : MonoBehaviour
         m_AdImage.gameObject.SetActive(false);
         IMobileSdkAdsUnityPlugin.registerInline("PUBLISHER_ID", "MEDIA_ID", "SPOT_ID_PR_POP");
         IMobileSdkAdsUnityPlugin.start("SPOT_ID_PR_POP");
-        Action <IMobileNativeAdObject[]>  SIM2 = delegate(IMobileNativeAdObject[] addArray)
+        Action <IMobileNativeAdObject[]>  onNativeAdLoaded = delegate(IMobileNativeAdObject[] addArray)
         {
             IMobileNativeAdObject ad = addArray[0];
             m_AdText.text = ad.AdTitle;
@@ -48,7 +48,7 @@ public class UI_PRPop : MonoBehaviour
         };
         // The returned id is kept so Close can release this native ad; the callback may fill the
         // title and image later, so the image stays hidden until it runs.
-        m_NativeAdViewId = IMobileSdkAdsUnityPlugin.getNativeAdData("SPOT_ID_PR_POP", SIM2, false);
+        m_NativeAdViewId = IMobileSdkAdsUnityPlugin.getNativeAdData("SPOT_ID_PR_POP", onNativeAdLoaded, false);
 
         m_IsShowing = true;
         m_ObjChara.SetActive(true);
@@ -65,8 +65,7 @@ public class UI_PRPop : MonoBehaviour
 
     public void OnButton(GameObject gObj)
     {
-        string name = gObj.name;
-        if (name == "Button Close")
+        if (gObj.name == "Button Close")
         {
             this.Close();
         }

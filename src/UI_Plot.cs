@@ -46,8 +46,7 @@ public class UI_Plot : IScene
     string GetPlaotImagePath()
     {
         // For page 3 this gives "Textures/Story/story_1/op_03".
-        string resPath = "Story/story_1/" + string.Format("op_{0:D2}",m_CurrIndex);
-        return "Textures/" + resPath;
+        return GameApplication.Path.PATH_TEX_ROOT + "Story/story_1/" + string.Format("op_{0:D2}",m_CurrIndex);
     }
     string GetStoryText()
     {
@@ -95,7 +94,7 @@ public class UI_Plot : IScene
         m_ButtonNext.SetActive(false);
         m_ButtonBack.SetActive(false);
         // Marks the intro as seen before leaving for the in-game scene.
-        SaveData.Save("first_into_game", "1");
+        SaveData.Save(SaveData.CommonKeys.FirstIntoGame, "1");
         Singleton<GameApplication>.I.Player.firstInGame = true;
         Singleton<SceneManager>.I.ChangeScene(SceneManager.Scene.InGame);
     }

@@ -62,7 +62,7 @@ public class UI_Present : MonoBehaviour
         m_AdDownText.text = ConfigManager.I.OtherDataConfig.AdPresentCheckText;
         IMobileSdkAdsUnityPlugin.registerInline("PUBLISHER_ID", "MEDIA_ID", "SPOT_ID_PRESENT");
         IMobileSdkAdsUnityPlugin.start("SPOT_ID_PRESENT");
-        Action <IMobileNativeAdObject[]>  SIM2 = delegate(IMobileNativeAdObject[] addArray)
+        Action <IMobileNativeAdObject[]>  onNativeAdLoaded = delegate(IMobileNativeAdObject[] addArray)
         {
             IMobileNativeAdObject ad = addArray[0];
             m_iMobileAdText.text = ad.AdTitle;
@@ -73,7 +73,7 @@ public class UI_Present : MonoBehaviour
         };
         // The id is kept so Close can release the native ad; the loading hint stays until the
         // callback fills the ad.
-        m_NativeAdViewId = IMobileSdkAdsUnityPlugin.getNativeAdData("SPOT_ID_PRESENT", SIM2, false);
+        m_NativeAdViewId = IMobileSdkAdsUnityPlugin.getNativeAdData("SPOT_ID_PRESENT", onNativeAdLoaded, false);
     }
 
     public void Close()
@@ -132,7 +132,7 @@ public class UI_Present : MonoBehaviour
         for (int i = 0; i < coins.Count; i++)
         {
             UI_Coin coin = Singleton<GameApplication>.I.InitiateWithParent<UI_Coin>(
-                "Prefabs/UI/UI_Coin"
+                GameApplication.Path.PATH_PREFAB_UI + "UI_Coin"
                 , m_CoinsParent
             );
             coin.Open(coins[i], -1);
@@ -140,8 +140,7 @@ public class UI_Present : MonoBehaviour
             // axes.
             float offsetX = UnityEngine.Random.Range(-50f, 50f);
             float offseY = UnityEngine.Random.Range(-50f, 50f);
-            Vector3 offsetPosition = new Vector3(basePosition.x + offsetX, basePosition.y + offseY, 0);
-            coin.transform.localPosition = offsetPosition;
+            coin.transform.localPosition = new Vector3(basePosition.x + offsetX, basePosition.y + offseY, 0);
             m_CachedCoins.Add(coin);
         }
     }
@@ -150,8 +149,6 @@ public class UI_Present : MonoBehaviour
     {
         // The upper bound is exclusive, so each real present type has an equal chance and Max is
         // never picked.
-        int randomRet = UnityEngine.Random.Range(0, (int)PresentType.Max);
-
-        return (PresentType)randomRet;
+        return (PresentType)UnityEngine.Random.Range(0, (int)PresentType.Max);
     }
 }

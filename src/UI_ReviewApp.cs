@@ -60,9 +60,7 @@ public class UI_ReviewApp : MonoBehaviour
 				{
 					case UI_CommonDialog.DialogResult.Yes:
 						{
-							string googleLink = string.Empty;
-
-							googleLink = ConfigManager.I.OtherDataConfig.ReviewGoogleLink;
+							string googleLink = ConfigManager.I.OtherDataConfig.ReviewGoogleLink;
 
 							if (!string.IsNullOrEmpty(googleLink))
 							{

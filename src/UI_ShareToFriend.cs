@@ -46,10 +46,10 @@ public class UI_ShareToFriend : MonoBehaviour {
         m_BeginWaitForSharing = true;
 
         string text = ConfigManager.I.OtherDataConfig.PicShareTemplate;
-        foreach (var btns in m_snsBtns)
+        foreach (var btn in m_snsBtns)
         {
-            btns.m_ShareText = text;
-            btns.m_ShareImageName = "Other/nekomeshiya";
+            btn.m_ShareText = text;
+            btn.m_ShareImageName = "Other/nekomeshiya";
         }
     }
 
@@ -96,14 +96,14 @@ public class UI_ShareToFriend : MonoBehaviour {
         // after this dialog closes.
         UI_Coin.CoinData data = new
         UI_Coin.CoinData(5, 2);
-        UI_Coin coinm = Singleton<GameApplication>.I.InitiateWithParent<UI_Coin>(
-            "Prefabs/UI/UI_Coin"
+        UI_Coin coin = Singleton<GameApplication>.I.InitiateWithParent<UI_Coin>(
+            GameApplication.Path.PATH_PREFAB_UI + "UI_Coin"
             , Singleton<CanvasManager>.I.UIRootPanel
         );
 
-        coinm.Open(data, PAY_AREA_INDEX);
-        coinm.transform.position = m_CoinImage.transform.position;
-        UI_InGame.Instance.NotifyCollectCoins(new UI_Coin[] { coinm }, null);
+        coin.Open(data, PAY_AREA_INDEX);
+        coin.transform.position = m_CoinImage.transform.position;
+        UI_InGame.Instance.NotifyCollectCoins(new UI_Coin[] { coin }, null);
 
         Close();
     }

@@ -97,7 +97,7 @@ public class UI_Shop : MonoBehaviour
             if (data.id <= 0)
                 continue;
 
-            var ui = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuItem>("Prefabs/UI/Menu/UI_MenuItem_Shop", m_ShopItemRoot);
+            var ui = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuItem>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_MenuItem_Shop", m_ShopItemRoot);
 
             var canSelect = Singleton<GameApplication>.I.Player.HasUnLockedShop(data.id);
             var selected = data.id == m_CurrShopId;

@@ -31,8 +31,7 @@ public class UI_Store : MonoBehaviour {
 		
 	public void BuyItem(GameObject gObj)
 	{
-		List<String> _googleplayProducts = new List<string> ();
-		_googleplayProducts = SDKSetting.Instance.GooglePlayProductIds;
+		List<String> _googleplayProducts = SDKSetting.Instance.GooglePlayProductIds;
 
 		switch(gObj.name)
 		{

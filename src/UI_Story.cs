@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class UI_Story : MonoBehaviour
 {
-	private const string ITEMPATH = "Prefabs/UI/Menu/UI_StoryItem";
+	private const string ITEMPATH = GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_StoryItem";
 
 	[SerializeField]
 	private Transform m_MainStoryAnchor;
@@ -53,9 +53,9 @@ public class UI_Story : MonoBehaviour
 			if(story == null)
 				continue;
 				if (story.type.Equals("MAIN")) {
-					assets.Add (Asset.GetSpriteFullPath ("Story", Asset.Story.GetSpriteName (story.id, 0)));
+					assets.Add (Asset.GetSpriteFullPath (Asset.Story.ATLAS_NAME, Asset.Story.GetSpriteName (story.id, 0)));
 				} else if (story.type.Equals("SUB")) {
-					assets.Add (Asset.GetSpriteFullPath ("Story", Asset.Story.GetSpriteName (story.id, 1)));
+					assets.Add (Asset.GetSpriteFullPath (Asset.Story.ATLAS_NAME, Asset.Story.GetSpriteName (story.id, 1)));
 				}
 		}
 		Singleton<ResourceManager>.I.PreLoadPaths (assets);

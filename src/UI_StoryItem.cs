@@ -42,12 +42,12 @@ public class UI_StoryItem : MonoBehaviour
         {
             m_Type = Refer.StoryType.MAIN_STORY;
             // D2 pads the id to two digits, so id 3 loads "story_03" and id 12 loads "story_12".
-            m_StoryImage.sprite = ResourceManager.I.GetAtlasSprite("Story", string.Format("story_{0:D2}", m_Data.id), false);
+            m_StoryImage.sprite = ResourceManager.I.GetAtlasSprite(Asset.Story.ATLAS_NAME, string.Format("story_{0:D2}", m_Data.id), false);
         }
         else if (m_Data.type.Equals("SUB"))
         {
             m_Type = Refer.StoryType.SUB_STORY;
-            m_StoryImage.sprite = ResourceManager.I.GetAtlasSprite("Story", string.Format("substory_{0:D2}", m_Data.id), false);
+            m_StoryImage.sprite = ResourceManager.I.GetAtlasSprite(Asset.Story.ATLAS_NAME, string.Format("substory_{0:D2}", m_Data.id), false);
         }
 
         m_Desc.text = m_Data.desc;

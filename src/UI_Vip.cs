@@ -24,14 +24,14 @@ public class UI_Vip : MonoBehaviour
         var assetList = new List<string>();
         foreach (var data in ConfigManager.I.VipDataConfig.list)
         {
-            var item = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuItem>("Prefabs/UI/Menu/UI_MenuItem_VIP", m_VipsRoot);
+            var item = Singleton<GameApplication>.I.InitiateWithParent<UI_MenuItem>(GameApplication.Path.PATH_PREFAB_MENU_ROOT + "UI_MenuItem_VIP", m_VipsRoot);
             item.OnClick = OnViewVip;
             m_Items.Add(item);
 
             if (Singleton<GameApplication>.I.Player.unlockedVips.Contains(data.id))
             {
                 // Only sprites of already unlocked guests are collected for preloading.
-                assetList.Add(Asset.GetSpriteFullPath("Vip", Asset.Vip.GetSpriteName(data.id)));
+                assetList.Add(Asset.GetSpriteFullPath(Asset.Vip.ATLAS_NAME, Asset.Vip.GetSpriteName(data.id)));
             }
         }
         // 預先載入全部以解鎖的資源
